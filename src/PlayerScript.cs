@@ -315,7 +315,7 @@ public class PlayerScript : MonoBehaviour, Idamageable
             if (col.gameObject.GetComponent<AmbientTrigger>().myAmbient == AmbientTrigger.AmbientType.AMBIENTSFX) {
                 Audiomanager.PlaySound("Ambient_SFX", Audiomanager.audioListen.transform);
             }
-            else if (col.gameObject.GetComponent<AmbientTrigger>().myAmbient == AmbientTrigger.AmbientType.MANUAL) {
+            else if (col.gameObject.GetComponent<AmbientTrigger>().myAmbient == AmbientTrigger.AmbientType.AMBIENTSPECIFIC) {
                 if (col.gameObject.GetComponent<AmbientTrigger>().IdAmbient == "EN_KuntiCry_2") {
                     Audiomanager.PlaySound(col.gameObject.GetComponent<AmbientTrigger>().IdAmbient, EnemyManager.Instance.kuntiNangis.transform);
                 }

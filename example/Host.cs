@@ -1,0 +1,120 @@
+// The example's host: it does Unity's part and no more. It loads the scene, runs frames and takes
+// typed commands for what a player does and what the engine would fire (animation events, states).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GameAnalyticsSDK;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public class Host
+{
+    public const float FrameTime = 0.02f;
+    public readonly Scene scene;
+
+    static Dictionary<FieldInfo, object> launch;
+
+    public Host(int? seed = null)
+    {
+        // A fresh start of the game: its static state as at the first launch in this process.
+        launch ??= typeof(GameManager).Assembly.GetTypes()
+            .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            .Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => f.GetValue(null));
+        foreach (var (field, value) in launch) field.SetValue(null, value);
+        if (seed is int s) UnityEngine.Random.generator = new System.Random(s);
+        scene = Scene.Build();
+        Engine.Frame(FrameTime);
+    }
+
+    public void Wait(float seconds) => Engine.Run(seconds, FrameTime);
+
+    /// <summary>Runs one command line; returns false when the game has quit.</summary>
+    public bool Execute(string line, TextWriter output)
+    {
+        string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0 || words[0].StartsWith("#")) return true;
+        switch (words[0])
+        {
+            case "wait":
+                Wait(Number(words[1]));
+                break;
+            case "call":
+                Call(words[1], words.Length > 2 ? words[2] : null);
+                break;
+            case "tap":
+                Tap(Number(words[1]), Number(words[2]));
+                break;
+            case "key":
+                Input.PressKey(Enum.Parse<KeyCode>(words[1]));
+                Engine.Frame(FrameTime);
+                break;
+            case "play":
+                Engine.Find(words[1]).GetComponent<Animator>().Play(string.Join(" ", words.Skip(2)));
+                break;
+            case "show":
+                output.Write(Show());
+                break;
+            default:
+                output.WriteLine("unknown command: " + words[0]);
+                break;
+        }
+        return !Application.quit;
+    }
+
+    static float Number(string text) => float.Parse(text, CultureInfo.InvariantCulture);
+
+    /// <summary>A button press or an animation event: the public method on the scene's component.</summary>
+    public void Call(string target, string argument = null)
+    {
+        string[] parts = target.Split('.');
+        var component = Engine.FindAll<MonoBehaviour>().Where(c => c.GetType().Name == parts[0])
+            .OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1).FirstOrDefault()
+            ?? throw new ArgumentException("no " + parts[0] + " in the scene");
+        var method = component.GetType().GetMethods().First(m => m.Name == parts[1] && m.GetParameters().Length == (argument == null ? 0 : 1));
+        var button = Engine.Find(parts[1]);
+        if (button != null) EventSystem.current.SetSelectedGameObject(button);
+        object[] args = argument == null ? new object[0]
+            : new[] { Convert.ChangeType(argument, method.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
+        try { method.Invoke(component, args); }
+        catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+    }
+
+    /// <summary>A tap on the ground at (x, 0, z) through the active camera, for one frame.</summary>
+    public void Tap(float x, float z)
+    {
+        EventSystem.current.SetSelectedGameObject(null);
+        Input.PressMouse(CameraManager.prevActiveCamera.WorldToScreenPoint(new Vector3(x, 0, z)));
+        Engine.Frame(FrameTime);
+    }
+
+    /// <summary>What a player would see.</summary>
+    public string Show()
+    {
+        var text = new StringWriter();
+        var gm = GameManager.Instance;
+        text.WriteLine($"scene: {GameController.CurSCene}, time {Time.time:0.00} s");
+        text.WriteLine("panels: " + string.Join(", ", scene.panels.Where(p => p.activeInHierarchy).Select(p => p.name)));
+        foreach (var label in Engine.FindAll<Text>().Where(t => t.gameObject.activeInHierarchy && t.text != ""))
+            text.WriteLine($"{label.transform.parent?.gameObject.name ?? ""}/{label.name}: {label.text}");
+        if (GameController.CurSCene == GAME_SCENE.INGAME || GameController.CurSCene == GAME_SCENE.MINIGAMES)
+        {
+            var agent = scene.player.GetComponent<UnityEngine.AI.NavMeshAgent>();
+            string place = GameController.CurSCene == GAME_SCENE.INGAME ? "level " + gm.currentLevel : "stage " + MiniGamesManager.instance.currentStage;
+            text.WriteLine($"player: {place}, at {scene.player.transform.position}, health {gm.player.health}, battery {Mathf.RoundToInt(gm.valueBattery * 100)}%, speed {(agent.enabled ? agent.speed : 0)}"
+                + (scene.player.GetComponent<Animator>().GetBool("isDead") ? ", dead" : ""));
+            text.WriteLine("camera: " + (CameraManager.prevActiveCamera ? CameraManager.prevActiveCamera.name : "none")
+                + ", beam " + (PlayerScript.Instance.LightHp.GetComponent<VLB.VolumetricLightBeam>().enabled ? "on" : "off")
+                + ", action button " + (UIscript.instance.buttonAction.activeInHierarchy ? "shown" : "hidden"));
+            text.WriteLine("inventory: " + string.Join(", ", gm.idInventoryCollected.Select(id => gm.spriteItems[id].name)) + (gm.totalMatches > 0 ? $" ({gm.totalMatches} matches)" : ""));
+        }
+        text.WriteLine("sounds: " + string.Join(", ", AudioController.playing));
+        text.WriteLine("music: " + (AudioController.music ?? "none"));
+        text.WriteLine("analytics: " + string.Join(", ", GameAnalytics.designEvents.Select(e => e.value is float v ? $"{e.name}={v}" : e.name)));
+        if (Application.openedURLs.Count > 0) text.WriteLine("opened: " + string.Join(", ", Application.openedURLs));
+        return text.ToString();
+    }
+}

@@ -1,0 +1,5 @@
+public enum CAMERA_TYPE
+{
+    FOLLOW,
+    LOOK_AT
+}

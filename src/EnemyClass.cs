@@ -1,0 +1,5 @@
+[System.Serializable]
+public class EnemyClass
+{
+    public int health;
+}

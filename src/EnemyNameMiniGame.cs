@@ -1,0 +1,5 @@
+public enum EnemyNameMiniGame
+{
+    KUNTI,
+    ACTIVATOR
+}

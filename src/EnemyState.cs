@@ -1,0 +1,6 @@
+public enum EnemyState
+{
+    Idle,
+    Chase,
+    Back
+}

@@ -1,0 +1,6 @@
+public enum EnemyTipeMiniGame
+{
+    PATROL,
+    CHASE,
+    STATIC
+}

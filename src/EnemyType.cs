@@ -1,0 +1,7 @@
+public enum EnemyType
+{
+    KUNTI,
+    TUYUL,
+    POCONGBOSS,
+    BOSS
+}

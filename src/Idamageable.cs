@@ -1,0 +1,4 @@
+public interface Idamageable
+{
+    void TakeDamage(int valueDamage);
+}

@@ -1,0 +1,4 @@
+public interface Ipickable
+{
+    void PickObject();
+}

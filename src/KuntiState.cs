@@ -1,0 +1,5 @@
+public enum KuntiState
+{
+    DISSAPEAR,
+    CHASE
+}

@@ -1,0 +1,6 @@
+[System.Serializable]
+public class MainPlayerClass
+{
+    public float speed;
+    public int health;
+}

@@ -1,0 +1,5 @@
+[System.Serializable]
+public struct MiniGamesStruct
+{
+    public float timer;
+}

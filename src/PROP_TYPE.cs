@@ -1,0 +1,14 @@
+public enum PROP_TYPE
+{
+    UNTAGGED,
+    AUTO,
+    BATTERY,
+    FIND,
+    DOORSCENE,
+    DOORSCENELOCKED,
+    DOORINLEVEL,
+    DOORLOCKED,
+    CANDLE,
+    WALL,
+    MATCHES
+}

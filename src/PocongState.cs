@@ -1,0 +1,7 @@
+public enum PocongState
+{
+    Dissapear,
+    SpecialMove,
+    Chase,
+    TurningOff
+}
