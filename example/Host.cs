@@ -46,7 +46,7 @@ public class Host
                 Call(words[1], words.Length > 2 ? words[2] : null);
                 break;
             case "tap":
-                Tap(Number(words[1]), Number(words[2]));
+                if (!Tap(Number(words[1]), Number(words[2]))) output.WriteLine("not on screen: behind the camera");
                 break;
             case "key":
                 Input.PressKey(Enum.Parse<KeyCode>(words[1]));
@@ -84,11 +84,14 @@ public class Host
     }
 
     /// <summary>A tap on the ground at (x, 0, z) through the active camera, for one frame.</summary>
-    public void Tap(float x, float z)
+    public bool Tap(float x, float z)
     {
+        Vector3 screen = CameraManager.prevActiveCamera.WorldToScreenPoint(new Vector3(x, 0, z));
+        if (screen.z <= 0) return false;
         EventSystem.current.SetSelectedGameObject(null);
-        Input.PressMouse(CameraManager.prevActiveCamera.WorldToScreenPoint(new Vector3(x, 0, z)));
+        Input.PressMouse(screen);
         Engine.Frame(FrameTime);
+        return true;
     }
 
     /// <summary>What a player would see.</summary>

@@ -261,6 +261,7 @@ public class Scene
         {
             levels[i] = Make("Level" + i, storyGame, LevelPositions[i]);
             Ground("Ground", levels[i], LevelPositions[i], 40, 60);
+            if (i > 0) CameraZone("LevelCamera", levels[i], LevelPositions[i], new Vector3(40, 2, 60), new Vector3(0, 8, -9), CAMERA_TYPE.FOLLOW);
         }
         GameObject L(int level) => levels[level];
         Vector3 At(int level, float x, float z) => LevelPositions[level] + new Vector3(x, 0, z);
@@ -292,7 +293,7 @@ public class Scene
 
         // Level 0, outside: the first camera, a second camera zone, the gate that needs the key.
         gm.triggerFirstCam = CameraZone("TriggerFirstCam", L(0), At(0, 0, 0), new Vector3(10, 2, 10), new Vector3(0, 8, -9), CAMERA_TYPE.FOLLOW, first: true).transform.parent.gameObject;
-        CameraZone("CameraZone", L(0), At(0, 0, 14), new Vector3(10, 2, 6), new Vector3(9, 6, 0), CAMERA_TYPE.LOOK_AT, disableBeam: true);
+        CameraZone("CameraZone", L(0), At(0, 0, 14), new Vector3(10, 2, 6), new Vector3(0, 30, -14), CAMERA_TYPE.LOOK_AT, disableBeam: true);
         gm.triggerEndCam = CameraZone("TriggerEndCam", L(0), At(0, 0, -25), new Vector3(10, 2, 8), new Vector3(0, 8, -9), CAMERA_TYPE.FOLLOW).transform.parent.gameObject;
         Item("0", L(0), At(0, 4, 6));
         Prop("Next", L(0), At(0, 0, 25), PROP_TYPE.DOORSCENELOCKED, "ID002-CH001-STG001-N001-T000", PROP_TYPE.DOORSCENELOCKED);

@@ -690,6 +690,18 @@ public class GameManager : MonoBehaviour
                 }
             }
             #endregion
+            #region mainPocong
+            else if (levels[5].activeSelf)
+            {
+                if (Door.name == "Back")
+                {
+                    Audiomanager.PlaySound("IN_OpenDoor", Audiomanager.audioListen.transform);
+                    StartCoroutine(DelayOpenSoundDoorScene(1));
+                    StartCoroutine(TransisiLevel(currentLevel, currentLevel - 1));
+                    currentLevel--;
+                }
+            }
+            #endregion
 
             
         }
