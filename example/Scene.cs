@@ -308,7 +308,7 @@ public class Scene
         Prop("Back", L(1), At(1, 0, -5), PROP_TYPE.DOORSCENE);
         Prop("Next", L(1), At(1, 0, 12), PROP_TYPE.DOORSCENE);
 
-        // Level 2, the house: searching, doors, a battery and the Kunti.
+        // Level 2, the house: searching, doors, a battery, the Kunti behind a wall and the Tuyul.
         Prop("Back", L(2), At(2, 0, -5), PROP_TYPE.DOORSCENE);
         Prop("Next", L(2), At(2, 0, 15), PROP_TYPE.DOORSCENE);
         Prop("Search", L(2), At(2, -8, 0), PROP_TYPE.FIND, "Nothing", PROP_TYPE.FIND);
@@ -325,15 +325,15 @@ public class Scene
         Box(wall, 12, 3, 1);
         var kunti = Enemy<EnemyScript>("KUNTI", L(2), At(2, 0, 24), 180);
         kunti.myEnemyType = EnemyType.KUNTI;
+        var tuyul = Enemy<EnemyScript>("TUYUL", L(2), At(2, -15, 25), 180);
+        tuyul.myEnemyType = EnemyType.TUYUL;
+        tuyul.parentWayPoint = Make("WayPoints", L(2), At(2, -15, 25));
+        for (int i = 0; i < 4; i++) Make("Point" + i, tuyul.parentWayPoint, At(2, i % 2 == 0 ? -18 : -12, i < 2 ? 22 : 28));
 
-        // Level 3, below: the door that needs two items, the wall that needs the hammer, the Tuyul.
+        // Level 3, below: the door that needs two items and the wall that needs the hammer.
         Prop("Back", L(3), At(3, 0, -5), PROP_TYPE.DOORSCENE);
         Prop("Next", L(3), At(3, 0, 15), PROP_TYPE.DOORSCENELOCKED, "ID008-CH001-STG004-N001-T000", PROP_TYPE.DOORSCENELOCKED);
         Prop("Wall", L(3), At(3, 10, 0), PROP_TYPE.FIND, "ID009-CH001-STG004-N002-T000", PROP_TYPE.FIND);
-        var tuyul = Enemy<EnemyScript>("TUYUL", L(3), At(3, -12, 20), 180);
-        tuyul.myEnemyType = EnemyType.TUYUL;
-        tuyul.parentWayPoint = Make("WayPoints", L(3), At(3, -12, 20));
-        for (int i = 0; i < 4; i++) Make("Point" + i, tuyul.parentWayPoint, At(3, i % 2 == 0 ? -16 : -8, i < 2 ? 16 : 24));
         var kuntiNangis = Make("KuntiNangis", L(3), At(3, 14, 20));
         Ambient("AmbientTrigger (4)", L(3), At(3, 10, 10), AmbientTrigger.AmbientType.AMBIENTSPECIFIC, "EN_KuntiCry_2");
 
@@ -366,7 +366,7 @@ public class Scene
         boss.jumpScareAfterDead = Make("JumpScareAfterDead", L(5), At(5, 0, 2), false);
 
         var enemies = managers.AddComponent<EnemyManager>();
-        enemies.enemies = new[] { kunti.gameObject, tuyul.gameObject };
+        enemies.enemies = new[] { kunti.gameObject, tuyul.gameObject, boss.gameObject };
         enemies.candles = new List<GameObject>();
         enemies.bossPocong = boss.gameObject;
         enemies.kuntiNangis = kuntiNangis;

@@ -67,7 +67,7 @@ public class EnemyScript : MonoBehaviour, Idamageable
                     if(timeDelayAttack > 0) timeDelayAttack -= Time.deltaTime;
                 }
             } else if(distanceToPlayer > 5f) timeDelayAttack = 0f;
-        } else if(myEnemyState == EnemyState.Back) {
+        } else if(myEnemyState == EnemyState.Back && myEnemyType == EnemyType.KUNTI) {
             timeDelayAttack = 0;
             EnemyManager.Instance.MoveEnemy(navEnemy, startPos);
         } else if(myEnemyState == EnemyState.Idle && myEnemyType == EnemyType.KUNTI) { //Untuk kuntilanak berdiri setelah kembali
