@@ -197,6 +197,7 @@ public class Scene
         var attack = Picture("ButtonAttack", menu.UIHud);
         attack.sprite = uiScript.spriteButtonAttack[0];
         uiScript.buttonAttack = attack.gameObject;
+        attack.gameObject.SetActive(false);
         uiScript.fillAttackButton = Picture("FillAttack", attack.gameObject);
         uiScript.fillAttackButton.fillAmount = 0f;
         uiScript.iconFillInteraction = Picture("IconFillInteraction", menu.UIHud, false).gameObject;
@@ -366,7 +367,11 @@ public class Scene
         boss.jumpScareAfterDead = Make("JumpScareAfterDead", L(5), At(5, 0, 2), false);
 
         var enemies = managers.AddComponent<EnemyManager>();
-        enemies.enemies = new[] { kunti.gameObject, tuyul.gameObject, boss.gameObject };
+        // The wandering kunti of the story's hall chase and of the escape rooms.
+        var bossKunti = Enemy<KuntiScript>("BossKunti", null, new Vector3(0, 0, -200), 0);
+        bossKunti.myEnemyType = EnemyType.KUNTI;
+        enemies.bossKunti = bossKunti.gameObject;
+        enemies.enemies = new[] { kunti.gameObject, tuyul.gameObject, boss.gameObject, bossKunti.gameObject };
         enemies.candles = new List<GameObject>();
         enemies.bossPocong = boss.gameObject;
         enemies.kuntiNangis = kuntiNangis;
@@ -377,11 +382,6 @@ public class Scene
             e.mainPlayer = player;
             e.fieldOfViewAngle = 110;
         }
-
-        // The wandering kunti of the story's hall chase and of the escape rooms.
-        var bossKunti = Enemy<KuntiScript>("BossKunti", null, new Vector3(0, 0, -200), 0);
-        bossKunti.myEnemyType = EnemyType.KUNTI;
-        enemies.bossKunti = bossKunti.gameObject;
     }
 
     static AmbientTrigger Ambient(string name, GameObject parent, Vector3 position, AmbientTrigger.AmbientType type, string id)
