@@ -10,7 +10,7 @@ public class AdMobController : MonoBehaviour
     public static AdMobController Instance;
     public InterstitialAd interstitial;
     public RewardBasedVideoAd rewardBasedVideo;
-    BannerView bannerView;
+    public BannerView bannerView;
 
     void Awake()
     {
