@@ -91,6 +91,14 @@ public class RoomTests : GameTest
         Assert.Equal(Scene.StageTimer, KuntiScript.Instance.timerDelaySpawn);
         Run("call UIDialogManager.ButtonCloseDialog", "wait 3");
         Assert.InRange(KuntiScript.Instance.timerDelaySpawn, Scene.StageTimer - 3.1f, Scene.StageTimer - 2.9f);
+        Run("key Escape");
+        float clock = Rooms.bestTimer;
+        Run("wait 2");
+        Assert.Equal(GAME_SCENE.SETTINGS, GameController.CurSCene);
+        Assert.Equal(clock, Rooms.bestTimer);
+        Run("call UIMenuManager.ButtonExitSettingPressed", "wait 1");
+        Assert.Equal(GAME_SCENE.MINIGAMES, GameController.CurSCene);
+        Assert.True(Rooms.bestTimer > clock);
     }
 
     [Fact]
