@@ -37,6 +37,16 @@ public class Host
     {
         string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0 || words[0].StartsWith("#")) return true;
+        try { Command(words, output); }
+        catch (Exception e) when (e is ArgumentException or FormatException or IndexOutOfRangeException)
+        {
+            output.WriteLine("error: " + e.Message);
+        }
+        return !Application.quit;
+    }
+
+    void Command(string[] words, TextWriter output)
+    {
         switch (words[0])
         {
             case "wait":
@@ -53,7 +63,8 @@ public class Host
                 Engine.Frame(FrameTime);
                 break;
             case "play":
-                Engine.Find(words[1]).GetComponent<Animator>().Play(string.Join(" ", words.Skip(2)));
+                var animator = Engine.Find(words[1])?.GetComponent<Animator>() ?? throw new ArgumentException("no animator on " + words[1]);
+                animator.Play(string.Join(" ", words.Skip(2)));
                 break;
             case "show":
                 output.Write(Show());
@@ -62,7 +73,6 @@ public class Host
                 output.WriteLine("unknown command: " + words[0]);
                 break;
         }
-        return !Application.quit;
     }
 
     static float Number(string text) => float.Parse(text, CultureInfo.InvariantCulture);
@@ -74,7 +84,8 @@ public class Host
         var component = Engine.FindAll<MonoBehaviour>().Where(c => c.GetType().Name == parts[0])
             .OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1).FirstOrDefault()
             ?? throw new ArgumentException("no " + parts[0] + " in the scene");
-        var method = component.GetType().GetMethods().First(m => m.Name == parts[1] && m.GetParameters().Length == (argument == null ? 0 : 1));
+        var method = component.GetType().GetMethods().FirstOrDefault(m => m.Name == parts[1] && m.GetParameters().Length == (argument == null ? 0 : 1))
+            ?? throw new ArgumentException($"no method {target} taking {(argument == null ? "no" : "one")} argument");
         var button = Engine.Find(parts[1]);
         if (button != null) EventSystem.current.SetSelectedGameObject(button);
         object[] args = argument == null ? new object[0]

@@ -167,7 +167,7 @@ namespace UnityEngine
     {
         internal IEnumerator routine;
         internal MonoBehaviour owner;
-        internal double resumeAt;
+        internal double? resumeAt;
         internal bool realtime, done;
         internal int frame;
         internal Coroutine waitFor;
@@ -269,7 +269,7 @@ namespace UnityEngine
             {
                 if (c.done) continue;
                 bool ready = c.waitFor != null ? c.waitFor.done
-                    : c.resumeAt > 0 ? (c.realtime ? Time.unscaledTime : Time.time) >= c.resumeAt - 1e-6
+                    : c.resumeAt is double at ? (c.realtime ? Time.unscaledTime : Time.time) >= at - 1e-6
                     : Time.frameCount > c.frame;
                 if (ready) Step(c);
             }
@@ -286,13 +286,12 @@ namespace UnityEngine
             catch (Exception e) { Debug.LogException(e); more = false; }
             if (!more) { Stop(c); return; }
             c.waitFor = c.routine.Current as Coroutine;
-            c.resumeAt = 0; c.realtime = false; c.frame = Time.frameCount;
+            c.resumeAt = null; c.realtime = false; c.frame = Time.frameCount;
             switch (c.routine.Current)
             {
                 case WaitForSeconds w: c.resumeAt = Time.time + w.seconds; break;
                 case WaitForSecondsRealtime r: c.realtime = true; c.resumeAt = Time.unscaledTime + r.seconds; break;
             }
-            if (c.resumeAt == 0 && c.routine.Current is WaitForSeconds or WaitForSecondsRealtime) c.resumeAt = 1e-9;
         }
 
         static void Stop(Coroutine c) { c.done = true; coroutines.Remove(c); }

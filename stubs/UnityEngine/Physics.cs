@@ -6,10 +6,10 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class Collider : Behaviour
+    public abstract class Collider : Behaviour
     {
         public bool isTrigger;
-        internal virtual (Vector3 min, Vector3 max) Bounds => (transform.position, transform.position);
+        internal abstract (Vector3 min, Vector3 max) Bounds { get; }
     }
 
     public class BoxCollider : Collider
