@@ -125,6 +125,8 @@ public class Host
                 + ", action button " + (UIscript.instance.buttonAction.activeInHierarchy ? "shown" : "hidden"));
             text.WriteLine("inventory: " + string.Join(", ", gm.idInventoryCollected.Select(id => gm.spriteItems[id].name)) + (gm.totalMatches > 0 ? $" ({gm.totalMatches} matches)" : ""));
         }
+        var particles = Engine.FindAll<ParticleSystem>().Where(p => p.playCount > 0).Select(p => $"{p.name} x{p.playCount}").ToList();
+        if (particles.Count > 0) text.WriteLine("particles: " + string.Join(", ", particles));
         text.WriteLine("sounds: " + string.Join(", ", AudioController.playing));
         text.WriteLine("music: " + (AudioController.music ?? "none"));
         text.WriteLine("analytics: " + string.Join(", ", GameAnalytics.designEvents.Select(e => e.value is float v ? $"{e.name}={v}" : e.name)));

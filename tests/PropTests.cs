@@ -85,7 +85,7 @@ public class PropTests : GameTest
         Run("call PlayerScript.ButtonAction");
         Assert.Equal("ID034-CH001-STG005-N000-T000-lilin", UIDialogManager.Instances.teksDialog.text);
         Run("call UIDialogManager.ButtonCloseDialog");
-        Assert.Equal(5, Engine.Find("SpawnerMatches").GetComponentsInChildrenActive());
+        Assert.Equal(5, Engine.Find("SpawnerMatches").ActiveChildCount());
         Use("2");
         Assert.Equal(5, Game.totalMatches);
         WalkTo(candles[0].transform.position);
@@ -120,6 +120,6 @@ public class PropTests : GameTest
 
 static class SceneExtensions
 {
-    public static int GetComponentsInChildrenActive(this GameObject parent) =>
+    public static int ActiveChildCount(this GameObject parent) =>
         Enumerable.Range(0, parent.transform.childCount).Count(i => parent.transform.GetChild(i).gameObject.activeSelf);
 }

@@ -10,7 +10,7 @@ public class RoomTests : GameTest
     static GameManager Game => GameManager.Instance;
     static MiniGamesManager Rooms => MiniGamesManager.instance;
     static Vector3 In(int stage, float x, float z) => Scene.StagePosition(stage) + new Vector3(x, 0, z);
-    static GameObject InStage(int stage, string name) => Find("Stage" + stage).GetComponentsInChildrenNamed(name);
+    static GameObject InStage(int stage, string name) => Find("Stage" + stage).ChildNamed(name);
 
     /// <summary>Rooms before the given one finished, the intro seen, and the room started.</summary>
     void PlayRoom(int room)
@@ -273,7 +273,7 @@ public class RoomTests : GameTest
 
 static class StageExtensions
 {
-    public static GameObject GetComponentsInChildrenNamed(this GameObject parent, string name)
+    public static GameObject ChildNamed(this GameObject parent, string name)
     {
         for (int i = 0; i < parent.transform.childCount; i++)
             if (parent.transform.GetChild(i).gameObject.name == name) return parent.transform.GetChild(i).gameObject;
