@@ -113,9 +113,7 @@ public class Scene
 
     static Image Picture(string name, GameObject parent, bool active = true)
     {
-        var go = Make(name, parent, Vector3.zero, active);
-        go.AddComponent<Button>();
-        return go.AddComponent<Image>();
+        return Make(name, parent, Vector3.zero, active).AddComponent<Image>();
     }
 
     static T Enemy<T>(string name, GameObject parent, Vector3 position, float facing) where T : Component, new()
@@ -196,6 +194,7 @@ public class Scene
         uiScript.spriteButtonAttack = new[] { Blank("attack"), Blank("attack off") };
         var attack = Picture("ButtonAttack", menu.UIHud);
         attack.sprite = uiScript.spriteButtonAttack[0];
+        attack.gameObject.AddComponent<Button>();
         uiScript.buttonAttack = attack.gameObject;
         attack.gameObject.SetActive(false);
         uiScript.fillAttackButton = Picture("FillAttack", attack.gameObject);
