@@ -33,6 +33,13 @@ public class RoomTests : GameTest
         Run("call PlayerScript.ButtonAction", FormattableString.Invariant($"wait {wait}"));
     }
 
+    /// <summary>Picks the stage's matches and lights its first candles.</summary>
+    void LightCandles(int stage, int count)
+    {
+        UseIn(stage, -5, -5);
+        for (int i = 0; i < count; i++) UseIn(stage, -10 + i * 5, 4);
+    }
+
     [Fact]
     public void TheEscapeRoomMenuIsLockedUntilChapterOneThenShowsLocksAndBestTimes()
     {
@@ -154,14 +161,12 @@ public class RoomTests : GameTest
         PlayRoom(2);
         GoToStage(18);
         Assert.False(InStage(18, "Next").activeSelf);
-        UseIn(18, -5, -5);
-        for (int i = 0; i < 3; i++) UseIn(18, -10 + i * 5, 4);
+        LightCandles(18, 3);
         Assert.Equal(3, Rooms.totalCandle);
         Assert.True(InStage(18, "Next").activeSelf);
         GoToStage(22);
         Assert.True(InStage(22, "CandleDoor").activeSelf);
-        UseIn(22, -5, -5);
-        for (int i = 0; i < 3; i++) UseIn(22, -10 + i * 5, 4);
+        LightCandles(22, 3);
         Assert.False(InStage(22, "CandleDoor").activeSelf);
     }
 
@@ -171,8 +176,7 @@ public class RoomTests : GameTest
         PlayRoom(4);
         GoToStage(39);
         Assert.True(InStage(39, "CandleDoor").activeSelf);
-        UseIn(39, -5, -5);
-        for (int i = 0; i < 5; i++) UseIn(39, -10 + i * 5, 4);
+        LightCandles(39, 5);
         Assert.False(InStage(39, "CandleDoor").activeSelf);
         Assert.True(InStage(39, "EnemyActive").activeSelf);
         Assert.False(InStage(39, "Pocong").GetComponent<NavMeshAgent>().enabled);
