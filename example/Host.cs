@@ -8,6 +8,7 @@ using System.Linq;
 using System.Reflection;
 using GameAnalyticsSDK;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -53,7 +54,7 @@ public class Host
                 Wait(Number(words[1]));
                 break;
             case "call":
-                Call(words[1], words.Length > 2 ? words[2] : null);
+                if (!Call(words[1], words.Length > 2 ? words[2] : null)) output.WriteLine("not pressed: the button is not on screen or not interactable");
                 break;
             case "tap":
                 if (!Tap(Number(words[1]), Number(words[2]))) output.WriteLine("not on screen: behind the camera");
@@ -77,8 +78,11 @@ public class Host
 
     static float Number(string text) => float.Parse(text, CultureInfo.InvariantCulture);
 
-    /// <summary>A button press or an animation event: the public method on the scene's component.</summary>
-    public void Call(string target, string argument = null)
+    /// <summary>
+    /// A button press or an animation event: the public method on the scene's component. A button
+    /// (an object named after the method) that is not on screen or not interactable is not pressed.
+    /// </summary>
+    public bool Call(string target, string argument = null)
     {
         string[] parts = target.Split('.');
         var component = Engine.FindAll<MonoBehaviour>().Where(c => c.GetType().Name == parts[0])
@@ -86,12 +90,15 @@ public class Host
             ?? throw new ArgumentException("no " + parts[0] + " in the scene");
         var method = component.GetType().GetMethods().FirstOrDefault(m => m.Name == parts[1] && m.GetParameters().Length == (argument == null ? 0 : 1))
             ?? throw new ArgumentException($"no method {target} taking {(argument == null ? "no" : "one")} argument");
-        var button = Engine.Find(parts[1]);
+        var buttons = Engine.All.Where(o => o.name == parts[1]).ToList();
+        var button = buttons.FirstOrDefault(b => b.activeInHierarchy && (b.GetComponent<Button>()?.interactable ?? true));
+        if (buttons.Count > 0 && button == null) return false;
         if (button != null) EventSystem.current.SetSelectedGameObject(button);
         object[] args = argument == null ? new object[0]
             : new[] { Convert.ChangeType(argument, method.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
         try { method.Invoke(component, args); }
         catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+        return true;
     }
 
     /// <summary>A tap on the ground at (x, 0, z) through the active camera, for one frame.</summary>
@@ -130,6 +137,11 @@ public class Host
         text.WriteLine("sounds: " + string.Join(", ", AudioController.playing));
         text.WriteLine("music: " + (AudioController.music ?? "none"));
         text.WriteLine("analytics: " + string.Join(", ", GameAnalytics.designEvents.Select(e => e.value is float v ? $"{e.name}={v}" : e.name)));
+        var admob = AdMobController.Instance;
+        var inmobi = InMobiInitializer.Instance;
+        text.WriteLine($"ads shown: Unity Ads video {Advertisement.shown.GetValueOrDefault("video")}, rewarded {Advertisement.shown.GetValueOrDefault("rewardedVideo")}; "
+            + $"AdMob interstitial {admob.interstitial.showCount}, rewarded {admob.rewardBasedVideo.showCount}; "
+            + $"InMobi interstitial {inmobi.interstitialAd.showCount}, rewarded {inmobi.rewardedVideoAd.showCount}; banner {(admob.bannerView.shown ? "shown" : "hidden")}");
         if (Application.openedURLs.Count > 0) text.WriteLine("opened: " + string.Join(", ", Application.openedURLs));
         return text.ToString();
     }

@@ -106,6 +106,12 @@ public class Scene
         return go;
     }
 
+    /// <summary>The buttons on a panel, each an object named after the method that it calls.</summary>
+    static void Buttons(GameObject panel, params string[] methods)
+    {
+        foreach (var method in methods) Make(method, panel, Vector3.zero);
+    }
+
     static Text Label(string name, GameObject parent)
     {
         return Make(name, parent, Vector3.zero).AddComponent<Text>();
@@ -172,13 +178,15 @@ public class Scene
         var menu = managers.AddComponent<UIMenuManager>();
         menu.UITitleScreen = Panel("UITitleScreen", canvas, true);
         menu.UITitle = Panel("UITitle", menu.UITitleScreen, true);
-        Make("ButtonPlay", menu.UITitle, Vector3.zero);
+        Buttons(menu.UITitle, "ButtonTitlePressed", "ButtonFacebookPressed");
         menu.UIEpisode = Panel("UIEpisode", menu.UITitleScreen);
-        menu.buttonMiniGames = Make("ButtonMiniGames", menu.UIEpisode, Vector3.zero);
+        Buttons(menu.UIEpisode, "ButtonPlayPressed");
+        menu.buttonMiniGames = Make("ButtonEpisodeEscapeRoom", menu.UIEpisode, Vector3.zero);
         Make("Label", menu.buttonMiniGames, Vector3.zero);
         Make("Unlocked", menu.buttonMiniGames, Vector3.zero, false);
         Make("Locked", menu.buttonMiniGames, Vector3.zero);
         menu.UIEpisodeEscapeRoom = Panel("UIEpisodeEscapeRoom", menu.UITitleScreen);
+        Buttons(menu.UIEpisodeEscapeRoom, "ButtonPlayMiniGames", "ButtonPlayMiniGames2", "ButtonPlayMiniGames3", "ButtonPlayMiniGames4", "ButtonPlayMiniGames5", "ButtonBackEpisodeEscapeRoom");
         menu.iconLockMiniGames = new GameObject[5];
         menu.BestTimerEachStage = new Text[5];
         for (int i = 0; i < 5; i++)
@@ -190,6 +198,7 @@ public class Scene
         menu.UIPopUpMiniGames.AddComponent<Animator>().enabled = false;
 
         menu.UIHud = Panel("UIHud", canvas);
+        Buttons(menu.UIHud, "ButtonSettingPressed");
         var uiScript = managers.AddComponent<UIscript>();
         uiScript.spriteButtonAttack = new[] { Blank("attack"), Blank("attack off") };
         var attack = Picture("ButtonAttack", menu.UIHud);
@@ -206,8 +215,9 @@ public class Scene
         menu.interactionTeksvalue = new[] { "Key found", "Hammer found", "Matches found", "Nothing here", "Get out" };
 
         menu.FadeInfadeOut = Make("FadeInfadeOut", canvas, Vector3.zero);
-        menu.FadeInfadeOut.AddComponent<Animator>().state = "idle";
+        menu.FadeInfadeOut.AddComponent<Animator>().controller = a => a.GetBool("isFade") ? "fade" : "idle";
         menu.UISetting = Panel("UISetting", canvas);
+        Buttons(menu.UISetting, "ButtonExitSettingPressed", "ButtonHomePressed");
         Picture("ButtonMusicOnOff", menu.UISetting);
         Picture("ButtonSfxSettingPressed", menu.UISetting);
         menu.UIJumpScare = Panel("UIJumpScare", canvas);
@@ -215,14 +225,19 @@ public class Scene
         menu.UISpriteJumpScare2 = Picture("JumpScare2", menu.UIJumpScare).gameObject;
         menu.spriteJumpScare = new[] { Blank("kunti"), Blank("pocong") };
         menu.UIGameOver = Panel("UIGameOver", canvas);
+        Buttons(menu.UIGameOver, "ButtonRevivePressed", "ButtonCancelRevivePressed");
         menu.UIBattery = Panel("UIBattery", canvas);
+        Buttons(menu.UIBattery, "ButtonAddBatteryPressed", "ButtonCancelAddBatteryPressed");
         menu.UIExit = Panel("UIExit", canvas);
+        Buttons(menu.UIExit, "ButtonExitGamePressed", "ButtonCancelExitGamePressed");
         menu.UITimerMiniGames = Panel("UITimerMiniGames", canvas);
         menu.UITimerMiniGames.AddComponent<Text>();
         menu.UIGameOverMiniGames = Panel("UIGameOverMiniGames", canvas);
+        Buttons(menu.UIGameOverMiniGames, "ButtonReviveMiniGames", "ButtonExitGamePressed");
         menu.newBestTimer = Label("RunTime", menu.UIGameOverMiniGames);
         menu.currentBestTimer = Label("BestTime", menu.UIGameOverMiniGames);
         menu.UINextMiniGame = Panel("UINextMiniGame", canvas);
+        Buttons(menu.UINextMiniGame, "NextStageMiniGames");
         menu.currentTimeNextRoom = Label("RoomTime", menu.UINextMiniGame);
         menu.UICountdownKunti = Panel("UICountdownKunti", canvas);
         menu.UILoadingTips = Panel("UILoadingTips", canvas);
@@ -232,9 +247,11 @@ public class Scene
         menu.UIHeadSet = Panel("UIHeadSet", canvas);
         menu.UIIntro = Panel("UIIntro", canvas);
         menu.UIEndingEscapeRoom = Panel("UIEndingEscapeRoom", canvas);
+        Buttons(menu.UIEndingEscapeRoom, "ButtonEndingEscapeRoom");
         menu.currentTimeEnding = Label("RunTime", menu.UIEndingEscapeRoom);
         menu.bestTimeEnding = Label("BestTime", menu.UIEndingEscapeRoom);
         menu.UITutorialParent = Panel("UITutorialParent", canvas);
+        Buttons(menu.UITutorialParent, "DisableTutorial");
         menu.UITutorial = new GameObject[6];
         for (int i = 0; i < 6; i++) menu.UITutorial[i] = Panel("Tutorial" + (i + 1), menu.UITutorialParent);
         menu.iconFillhammer = Blank("hammer");
@@ -242,6 +259,7 @@ public class Scene
         var dialogs = managers.AddComponent<UIDialogManager>();
         dialogs.UIDialog = Panel("UIDialog", canvas);
         dialogs.teksDialog = Label("Dialog", dialogs.UIDialog);
+        Buttons(dialogs.UIDialog, "ButtonCloseDialog");
         var ads = managers.AddComponent<AdsManagerCheck>();
         ads.UIAdsNotReady = Panel("UIAdsNotReady", canvas);
         managers.AddComponent<AdMobController>();
@@ -353,7 +371,8 @@ public class Scene
         spawner.AddComponent<SpawnerMatches>().matches = new List<GameObject>();
         gm.closeDoorBoss = Make("CloseDoorBoss", L(5), At(5, 0, -8));
         var boss = Enemy<PocongScript>("PocongBoss", L(5), At(5, 0, 30), 180);
-        boss.GetComponent<Animator>().state = "Pocong Walk";
+        boss.GetComponent<Animator>().controller = a => a.GetBool("isDead") ? "Pocong Dead" : a.GetBool("isHit") ? "Pocong Hit"
+            : a.GetBool("isAttack") ? "Pocong Attack" : a.GetBool("isOff") ? "Pocong Dissapear" : "Pocong Walk";
         boss.myEnemy = new EnemyClass();
         boss.myEnemyType = EnemyType.BOSS;
         boss.mainPlayer = player;

@@ -25,7 +25,7 @@ public class AdsTests : GameTest
         DieInStory();
         Game.valueBattery = 0.2f;
         Run("call UIMenuManager.ButtonRevivePressed", "wait 1.1");
-        Assert.Equal(1, Advertisement.showCount);
+        Assert.Equal(1, Advertisement.shown["rewardedVideo"]);
         Assert.Equal(3, Game.player.health);
         Assert.Equal(1f, Game.valueBattery);
         Assert.False(Active("UIGameOver"));
@@ -94,7 +94,7 @@ public class AdsTests : GameTest
     [Fact]
     public void RoomRetryByAdRestartsTheStage()
     {
-        Run("wait 5.5", "call UIMenuManager.ButtonPlayMiniGames", "call UIDialogManager.ButtonCloseDialog");
+        PlayRoom(1);
         PlayerScript.Instance.TakeDamage(3);
         Run("wait 1.1", "call PlayerScript.PlayerDead");
         Assert.True(Active("UIGameOverMiniGames"));
@@ -109,14 +109,14 @@ public class AdsTests : GameTest
     public void InterstitialsPlayBetweenRoomsAndBannersHideInPlay()
     {
         Assert.True(AdMob.bannerView.shown);
-        Run("wait 5.5", "call UIMenuManager.ButtonPlayMiniGames", "call UIDialogManager.ButtonCloseDialog");
+        PlayRoom(1);
         Assert.False(AdMob.bannerView.shown);
-        for (int stage = 1; stage <= 3; stage++) Run("call GameManager.NextStageMiniGames", "wait 1.1");
+        GoToStage(3);
         Assert.Equal(2, AdMob.interstitial.showCount);
         Assert.True(AdMob.interstitial.IsLoaded());
-        Assert.Equal(1, Advertisement.showCount);
+        Assert.Equal(1, Advertisement.shown["video"]);
         Assert.False(UIMenuManager.nextMiniGameAds);
-        Run("call UIMenuManager.ButtonHomePressed", "call UIMenuManager.ButtonExitGamePressed");
+        Run("call UIMenuManager.ButtonSettingPressed", "call UIMenuManager.ButtonHomePressed", "call UIMenuManager.ButtonExitGamePressed");
         Assert.True(AdMob.bannerView.shown);
     }
 

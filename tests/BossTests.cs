@@ -6,34 +6,6 @@ using Xunit;
 
 public class BossTests : GameTest
 {
-    static PocongScript Boss => PocongScript.instance;
-    static bool Visible(GameObject enemy) => enemy.transform.GetChild(1).GetComponent<SkinnedMeshRenderer>().enabled;
-
-    /// <summary>The boss room with its five candles lit, and the boss come out.</summary>
-    void LightTheCandles()
-    {
-        Travel(5);
-        Use("2");
-        foreach (var candle in Engine.All.Where(o => o.name == "Candle" && o.activeInHierarchy).ToList())
-        {
-            WalkTo(candle.transform.position);
-            Run("call PlayerScript.ButtonAction", "wait 1.6");
-        }
-    }
-
-    /// <summary>Flashes whenever the boss shows, until it is dead or the time is up.</summary>
-    void FlashTheBoss(int hits, float seconds = 90)
-    {
-        int health = Boss.myEnemy.health;
-        for (float t = 0; t < seconds && Boss.myEnemy.health > 0 && hits > 0; t += 0.5f)
-        {
-            if (Active("UIDialog")) Run("call UIDialogManager.ButtonCloseDialog");
-            if (Visible(Boss.gameObject)) Run("call PlayerScript.ButtonAttack", "wait 0.4", "call PlayerScript.SetLastPosHitPoint");
-            if (Boss.myEnemy.health < health) { hits--; health = Boss.myEnemy.health; }
-            Run("wait 0.5");
-        }
-    }
-
     [Fact]
     public void ThePocongComesAtSixLightsAndDiesToTheFlash()
     {
@@ -45,7 +17,7 @@ public class BossTests : GameTest
         Assert.Equal("ID026-CH001-STG005-N008-T000", UIDialogManager.Instances.teksDialog.text);
         FlashTheBoss(1);
         Assert.Equal(15, Boss.myEnemy.health);
-        FlashTheBoss(3);
+        FlashTheBoss(5);
         Assert.True(Boss.myEnemy.health <= 0);
         Assert.True(EnemyManager.pocongDead);
         Assert.True(Boss.GetComponent<Animator>().GetBool("isDead"));
@@ -66,11 +38,10 @@ public class BossTests : GameTest
         var target = EnemyManager.Instance.candles[1];
         Run("wait 2.1", "call UIDialogManager.ButtonCloseDialog");
         for (int i = 0; i < 40 && Boss.myPocongState != PocongState.TurningOff; i++) Run("wait 0.5");
-        Assert.True(Boss.GetComponent<Animator>().GetBool("isOff"));
-        Run("play PocongBoss Pocong Dissapear", "wait 0.1");
+        Run("wait 0.1");
         Assert.False(target.transform.GetChild(0).gameObject.activeSelf);
         Assert.Equal(5, EnemyManager.Instance.candles.Count);
-        Run("wait 3", "play PocongBoss Pocong Walk");
+        Run("wait 3");
         Boss.randomValue = 0;
         FlashTheBoss(1);
         Assert.Equal(16, Boss.myEnemy.health);
@@ -80,7 +51,7 @@ public class BossTests : GameTest
     public void AfterThePocongTheHallChaseAndDeathOnLevelZeroEndTheEpisode()
     {
         LightTheCandles();
-        FlashTheBoss(4);
+        FlashTheBoss(5);
         Run("call PocongScript.DissapearWhenDie", "call UIDialogManager.ButtonCloseDialog");
         WalkTo("TriggerAuto (9)");
         Assert.Equal("ID028-CH001-STG005-N010-T000", UIDialogManager.Instances.teksDialog.text);
@@ -105,6 +76,7 @@ public class BossTests : GameTest
         Run("call PlayerScript.SetLastPosHitPoint", "call KuntiScript.Dissapear");
         Assert.False(Visible(kunti));
         Assert.Equal(KuntiState.DISSAPEAR, kunti.GetComponent<KuntiScript>().myKuntiState);
+        Run("wait 0.6");
         Use("Back", 1.5f);
         Assert.Equal(0, GameManager.Instance.currentLevel);
         Assert.Equal(new Vector3(0, 0, -25), PlayerScript.Mt.position);

@@ -14,10 +14,26 @@ public class CombatTests : GameTest
     static float Facing(GameObject target) =>
         Vector3.Angle(PlayerScript.Mt.forward, new Vector3(target.transform.position.x - PlayerScript.Mt.position.x, 0, target.transform.position.z - PlayerScript.Mt.position.z));
 
+    /// <summary>
+    /// The attack button shows from level 5 on, and level 5 lets the player out once the pocong is
+    /// dead: back in the house with the flash.
+    /// </summary>
+    void BackInLevelTwoWithTheFlash()
+    {
+        LightTheCandles();
+        FlashTheBoss(5);
+        Run("call PocongScript.DissapearWhenDie", "call UIDialogManager.ButtonCloseDialog");
+        WalkTo("TriggerAuto (9)");
+        Run("call UIDialogManager.ButtonCloseDialog");
+        foreach (int level in new[] { 4, 3, 2 }) Use("Back", 2.2f);
+        Assert.Equal(2, Game.currentLevel);
+        Game.valueBattery = 1;
+    }
+
     [Fact]
     public void FlashHitsTheNearestEnemyCostsBatteryAndCoolsDown()
     {
-        Travel(2);
+        BackInLevelTwoWithTheFlash();
         WalkTo(Scene.LevelPositions[2] + new Vector3(10, 0, 10));
         WalkTo(Scene.LevelPositions[2] + new Vector3(10, 0, 24));
         Run("call PlayerScript.ButtonAttack");
@@ -25,9 +41,8 @@ public class CombatTests : GameTest
         Assert.True(UIscript.instance.iconFillInteraction.activeSelf);
         Assert.False(UIscript.instance.buttonAttack.GetComponent<Button>().interactable);
         Assert.True(Facing(Kunti.gameObject) < 1f);
-        Assert.Contains(("AttackCount", (float?)1f), GameAnalytics.designEvents);
-        Run("call PlayerScript.ButtonAttack");
-        Assert.Contains("UI_Button_Cancel", AudioController.playing);
+        Assert.Equal(("AttackCount", (float?)AnalyticsManager.AttackCount), GameAnalytics.designEvents.Last());
+        Assert.Contains("not pressed", Run("call PlayerScript.ButtonAttack"));
         Run("wait 0.32");
         Assert.Equal(2, Kunti.myEnemy.health);
         Assert.True(Game.isOnAction);
@@ -37,12 +52,13 @@ public class CombatTests : GameTest
         Run("wait 2.6");
         Assert.True(UIscript.instance.buttonAttack.GetComponent<Button>().interactable);
         Assert.False(UIscript.instance.iconFillInteraction.activeSelf);
+        Assert.Equal("", Run("call PlayerScript.ButtonAttack"));
     }
 
     [Fact]
     public void FlashSkipsAnEnemyBehindAWall()
     {
-        Travel(2);
+        BackInLevelTwoWithTheFlash();
         WalkTo(Scene.LevelPositions[2] + new Vector3(0, 0, 15));
         Run("call PlayerScript.ButtonAttack", "wait 0.4");
         Assert.Equal(3, Kunti.myEnemy.health);

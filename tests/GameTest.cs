@@ -52,9 +52,57 @@ public abstract class GameTest
         Use("0");
         string[][] route = { new[] { "Next" }, new[] { "Next" }, new[] { "Search (1)", "Search (2)", "Next" }, new[] { "Next" }, new[] { "Next" } };
         for (int i = 0; i < level; i++)
-            foreach (var step in route[i]) Use(step, step == "Next" ? 3.2f : 1.6f);
+            foreach (var step in route[i]) Use(step, step != "Next" ? 1.6f : i == 0 ? 7.2f : 3.2f);
         if (level == 5) Run("call UIMenuManager.DisableTutorial");
         Assert.Equal(level, GameManager.Instance.currentLevel);
+    }
+
+    /// <summary>The boss room with its five candles lit, and the boss come out.</summary>
+    protected void LightTheCandles()
+    {
+        Travel(5);
+        Use("2");
+        foreach (var candle in Engine.All.Where(o => o.name == "Candle" && o.activeInHierarchy).ToList())
+        {
+            WalkTo(candle.transform.position);
+            Run("call PlayerScript.ButtonAction", "wait 1.6");
+        }
+    }
+
+    /// <summary>Flashes whenever the boss shows within the flash's reach, until it is dead or the time is up.</summary>
+    protected void FlashTheBoss(int hits, float seconds = 90)
+    {
+        int health = Boss.myEnemy.health;
+        for (float t = 0; t < seconds && Boss.myEnemy.health > 0 && hits > 0; t += 0.5f)
+        {
+            if (Active("UIDialog")) Run("call UIDialogManager.ButtonCloseDialog");
+            if (Visible(Boss.gameObject) && Vector3.Distance(Boss.transform.position, PlayerScript.Mt.position) < 11) Run("call PlayerScript.ButtonAttack", "wait 0.4", "call PlayerScript.SetLastPosHitPoint");
+            if (Boss.myEnemy.health < health) { hits--; health = Boss.myEnemy.health; Run("call PocongScript.SoundHitTaken"); }
+            Run("wait 0.5");
+        }
+    }
+
+    protected static PocongScript Boss => PocongScript.instance;
+    protected static bool Visible(GameObject enemy) => enemy.transform.GetChild(1).GetComponent<SkinnedMeshRenderer>().enabled;
+
+    /// <summary>Rooms before the given one finished, chapter 1 and the intro seen, and the room started.</summary>
+    protected void PlayRoom(int room, bool fromStartUp = true)
+    {
+        PlayerPrefs.SetInt("CHP1Done", 1);
+        PlayerPrefs.SetInt("DialogEscapeRoom", 1);
+        for (int i = 1; i < room; i++) PlayerPrefs.SetFloat("BestTimer" + i, 60);
+        Run(fromStartUp ? "wait 5.5" : "", "call UIMenuManager.ButtonTitlePressed", "call UIMenuManager.ButtonEpisodeEscapeRoom",
+            "call UIMenuManager.ButtonPlayMiniGames" + (room > 1 ? room.ToString() : ""), "wait 0.1");
+    }
+
+    /// <summary>Each stage before the given one taken as cleared: its next-room panel, then the panel's button.</summary>
+    protected void GoToStage(int stage)
+    {
+        while (MiniGamesManager.instance.currentStage < stage)
+        {
+            UIMenuManager.Instance.UINextMiniGame.SetActive(true);
+            Run("call GameManager.NextStageMiniGames", "wait 1.1");
+        }
     }
 
     /// <summary>Title screen, then story mode with its first dialog closed.</summary>

@@ -56,9 +56,8 @@ public class RestartTests : GameTest
     [Fact]
     public void RestartInARoomReturnsToTheStageSpawnWithItsTimerAndEnemies()
     {
-        PlayerPrefs.SetInt("DialogEscapeRoom", 1);
-        Run("wait 5.5", "call UIMenuManager.ButtonPlayMiniGames", "wait 0.1");
-        while (MiniGamesManager.instance.currentStage < 5) Run("call GameManager.NextStageMiniGames", "wait 1.1");
+        PlayRoom(1);
+        GoToStage(5);
         var patrol = Engine.All.First(o => o.name == "Pocong" && o.activeInHierarchy);
         Vector3 start = patrol.transform.position;
         WalkTo(Scene.StagePosition(5) + new Vector3(0, 0, -5));
@@ -78,7 +77,7 @@ public class RestartTests : GameTest
     public void HomeLeavesStoryOrARoomForTheTitle()
     {
         StartStory();
-        Run("call UIMenuManager.ButtonHomePressed");
+        Run("call UIMenuManager.ButtonSettingPressed", "call UIMenuManager.ButtonHomePressed");
         Assert.Equal(0f, Time.timeScale);
         Assert.True(Active("UIExit"));
         Run("call UIMenuManager.ButtonCancelExitGamePressed");
@@ -92,9 +91,9 @@ public class RestartTests : GameTest
         Run("wait 1.1");
         Assert.Equal("AM_NormalTens", AudioController.music);
 
-        PlayerPrefs.SetInt("DialogEscapeRoom", 1);
-        Run("call UIMenuManager.ButtonPlayMiniGames", "call GameManager.NextStageMiniGames", "wait 1.1");
-        Run("call UIMenuManager.ButtonHomePressed", "call UIMenuManager.ButtonExitGamePressed", "wait 1.1");
+        PlayRoom(1, fromStartUp: false);
+        GoToStage(1);
+        Run("call UIMenuManager.ButtonSettingPressed", "call UIMenuManager.ButtonHomePressed", "call UIMenuManager.ButtonExitGamePressed", "wait 1.1");
         Assert.Equal(GAME_SCENE.TITLE_SCENE, GameController.CurSCene);
         Assert.Equal(0, MiniGamesManager.instance.currentStage);
         Assert.Equal(0f, MiniGamesManager.instance.bestTimer);

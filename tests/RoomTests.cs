@@ -12,21 +12,6 @@ public class RoomTests : GameTest
     static Vector3 In(int stage, float x, float z) => Scene.StagePosition(stage) + new Vector3(x, 0, z);
     static GameObject InStage(int stage, string name) => Find("Stage" + stage).ChildNamed(name);
 
-    /// <summary>Rooms before the given one finished, the intro seen, and the room started.</summary>
-    void PlayRoom(int room)
-    {
-        PlayerPrefs.SetInt("CHP1Done", 1);
-        PlayerPrefs.SetInt("DialogEscapeRoom", 1);
-        for (int i = 1; i < room; i++) PlayerPrefs.SetFloat("BestTimer" + i, 60);
-        Run("wait 5.5", "call UIMenuManager.ButtonTitlePressed", "call UIMenuManager.ButtonEpisodeEscapeRoom",
-            "call UIMenuManager.ButtonPlayMiniGames" + (room > 1 ? room.ToString() : ""), "wait 0.1");
-    }
-
-    void GoToStage(int stage)
-    {
-        while (Rooms.currentStage < stage) Run("call GameManager.NextStageMiniGames", "wait 1.1");
-    }
-
     void UseIn(int stage, float x, float z, float wait = 1.6f)
     {
         WalkTo(In(stage, x, z));
@@ -91,7 +76,8 @@ public class RoomTests : GameTest
     [Fact]
     public void TheRoomClocksStopUnderADialog()
     {
-        Run("wait 5.5", "call UIMenuManager.ButtonPlayMiniGames", "wait 3");
+        PlayerPrefs.SetInt("CHP1Done", 1);
+        Run("wait 5.5", "call UIMenuManager.ButtonTitlePressed", "call UIMenuManager.ButtonEpisodeEscapeRoom", "call UIMenuManager.ButtonPlayMiniGames", "wait 3");
         Assert.True(Active("UIDialog"));
         Assert.Equal(0f, Rooms.bestTimer);
         Assert.Equal(1f, Rooms.timerUI.fillAmount);

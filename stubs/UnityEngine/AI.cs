@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's navigation (UnityEngine.AI): the ground is walkable everywhere
-// and an agent walks in a straight line toward its destination.
+// and an agent walks in a straight line toward its destination; switched off, it forgets it;
+// an active solid (non-trigger) box stops it.
 namespace UnityEngine.AI
 {
     public class NavMeshAgent : Behaviour
@@ -20,7 +21,8 @@ namespace UnityEngine.AI
 
         static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0, v.z);
 
-        internal override void OnEnabledChanged() { hasPath = false; velocity = Vector3.zero; }
+        internal override void OnEnabledChanged() => OnDisable();
+        void OnDisable() { hasPath = false; velocity = Vector3.zero; }
 
         internal void Move(float dt)
         {
@@ -28,6 +30,7 @@ namespace UnityEngine.AI
             Vector3 way = Flat(target - transform.position);
             float step = System.Math.Min(speed * dt, way.magnitude - stoppingDistance);
             if (step <= 0f) { velocity = Vector3.zero; return; }
+            if (Physics.Blocked(gameObject, way.normalized * step)) { velocity = Vector3.zero; return; }
             velocity = way.normalized * speed;
             transform.position += way.normalized * step;
             if (angularSpeed > 0f) transform.rotation = Quaternion.LookRotation(way);

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's physics and camera (UnityEngine): box colliders as
-// axis-aligned boxes, ray and sphere casts, trigger messages, and a pinhole camera.
+// axis-aligned boxes, ray and sphere casts, trigger messages, solid boxes that stop a nav agent,
+// and a pinhole camera.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -99,10 +100,17 @@ namespace UnityEngine
             return tmin <= tmax && tmin >= 0 ? tmin : null;
         }
 
-        static bool Overlap(Collider a, Collider b)
+        static bool Overlap(Collider a, Collider b) => Overlap(a.Bounds, b.Bounds);
+
+        static bool Overlap((Vector3 min, Vector3 max) a, (Vector3 min, Vector3 max) b) =>
+            a.min.x < b.max.x && a.max.x > b.min.x && a.min.y < b.max.y && a.max.y > b.min.y && a.min.z < b.max.z && a.max.z > b.min.z;
+
+        /// <summary>Whether a move by the offset takes the object (its box, else its point) into an active solid box.</summary>
+        internal static bool Blocked(GameObject mover, Vector3 offset)
         {
-            var (amin, amax) = a.Bounds; var (bmin, bmax) = b.Bounds;
-            return amin.x < bmax.x && amax.x > bmin.x && amin.y < bmax.y && amax.y > bmin.y && amin.z < bmax.z && amax.z > bmin.z;
+            var own = mover.GetComponent<Collider>();
+            var (min, max) = own != null ? own.Bounds : (mover.transform.position, mover.transform.position);
+            return Live(~0).Any(c => !c.isTrigger && c.gameObject != mover && Overlap((min + offset, max + offset), c.Bounds) && !Overlap((min, max), c.Bounds));
         }
 
         /// <summary>

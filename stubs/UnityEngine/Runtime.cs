@@ -4,12 +4,22 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    /// <summary>Keeps its parameters and a current state name; there are no clips.</summary>
+    /// <summary>
+    /// Keeps its parameters and a current state name; there are no clips. Where the scene gives it
+    /// a controller, the controller selects the state from the parameters.
+    /// </summary>
     public class Animator : Behaviour
     {
         public readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        public string state = "";
+        public System.Func<Animator, string> controller;
+        string current = "";
         public bool applyRootMotion;
+
+        public string state
+        {
+            get => controller?.Invoke(this) ?? current;
+            set => current = value;
+        }
 
         public void SetBool(string name, bool value) => parameters[name] = value;
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
