@@ -311,7 +311,7 @@ public class Scene
 
         // Level 0, outside: the first camera, a second camera zone, the gate that needs the key.
         gm.triggerFirstCam = CameraZone("TriggerFirstCam", L(0), At(0, 0, 0), new Vector3(10, 2, 10), new Vector3(0, 8, -9), CAMERA_TYPE.FOLLOW, first: true).transform.parent.gameObject;
-        CameraZone("CameraZone", L(0), At(0, 0, 14), new Vector3(10, 2, 6), new Vector3(0, 30, -14), CAMERA_TYPE.LOOK_AT, disableBeam: true);
+        CameraZone("CameraZone", L(0), At(0, 0, 19), new Vector3(10, 2, 16), new Vector3(0, 30, -14), CAMERA_TYPE.LOOK_AT, disableBeam: true);
         gm.triggerEndCam = CameraZone("TriggerEndCam", L(0), At(0, 0, -25), new Vector3(10, 2, 8), new Vector3(0, 8, -9), CAMERA_TYPE.FOLLOW).transform.parent.gameObject;
         Item("0", L(0), At(0, 4, 6));
         Prop("Next", L(0), At(0, 0, 25), PROP_TYPE.DOORSCENELOCKED, "ID002-CH001-STG001-N001-T000", PROP_TYPE.DOORSCENELOCKED);
@@ -320,7 +320,7 @@ public class Scene
         var scare = Ambient("AmbientTrigger (2)", L(0), At(0, -10, -8), AmbientTrigger.AmbientType.JUMPSCARE, "");
         scare.ObjTrigger = Make("ScareFigure", L(0), At(0, -12, -8));
         scare.ObjTrigger.AddComponent<Animator>().enabled = false;
-        Ambient("AmbientTrigger (3)", L(0), At(0, 10, -8), AmbientTrigger.AmbientType.AMBIENTBAT, "AM_Bats");
+        Ambient("AmbientTrigger (5)", L(0), At(0, 10, -8), AmbientTrigger.AmbientType.AMBIENTBAT, "AM_Bats");
 
         // Level 1, the road.
         Prop("Back", L(1), At(1, 0, -5), PROP_TYPE.DOORSCENE);
@@ -362,12 +362,12 @@ public class Scene
         var chair = Make("Kursi", L(4), At(4, -8, 10));
         Box(chair, 2, 1, 2);
 
-        // Level 5, the boss room: five candles, the matches and the pocong.
+        // Level 5, the boss room: five candles, the spots for the matches and the pocong.
         Prop("Back", L(5), At(5, 0, -5), PROP_TYPE.DOORSCENE);
         var candles = new[] { At(5, -10, 5), At(5, 10, 5), At(5, -10, 20), At(5, 10, 20), At(5, 0, 25) };
         foreach (var c in candles) Candle(L(5), c);
         var spawner = Make("SpawnerMatches", L(5), At(5, 0, 10));
-        for (int i = 0; i < 6; i++) Item("2", spawner, At(5, -12 + i * 4, 12), PROP_TYPE.MATCHES, active: false);
+        for (int i = 0; i < 6; i++) Item("2", Make("MatchSpot" + i, spawner, At(5, -12 + i * 4, 12), false), At(5, -12 + i * 4, 12), PROP_TYPE.MATCHES);
         spawner.AddComponent<SpawnerMatches>().matches = new List<GameObject>();
         gm.closeDoorBoss = Make("CloseDoorBoss", L(5), At(5, 0, -8));
         var boss = Enemy<PocongScript>("PocongBoss", L(5), At(5, 0, 30), 180);
@@ -382,7 +382,12 @@ public class Scene
         boss.closeDoor = Make("CloseDoor", L(5), At(5, 0, 28), false);
         boss.nextDoor = Make("NextDoor", L(5), At(5, 0, 29));
         boss.autoTrigger = Prop("TriggerAuto (9)", L(5), At(5, 0, 0), PROP_TYPE.AUTO, "ID028-CH001-STG005-N010-T000", active: false).gameObject;
-        boss.jumpScareAfterDead = Make("JumpScareAfterDead", L(5), At(5, 0, 2), false);
+        // On the way out, the jump scare that the boss's death switches on.
+        var afterDead = Ambient("AmbientTrigger (3)", L(5), At(5, 0, -3), AmbientTrigger.AmbientType.JUMPSCARE, "");
+        afterDead.ObjTrigger = Make("PocongFigure", L(5), At(5, 3, -6));
+        afterDead.ObjTrigger.AddComponent<Animator>().enabled = false;
+        boss.jumpScareAfterDead = afterDead.gameObject;
+        boss.jumpScareAfterDead.SetActive(false);
 
         var enemies = managers.AddComponent<EnemyManager>();
         // The wandering kunti of the story's hall chase and of the escape rooms.

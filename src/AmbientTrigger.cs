@@ -50,9 +50,7 @@ public class AmbientTrigger : MonoBehaviour
             ObjTrigger.transform.position = startposObj;
             ObjTrigger.transform.rotation = startrotObj;
         }
-        // This only runs when the object is already inactive, so the SetActive(false) leaves its
-        // state unchanged.
-        if(gameObject.name == "AmbientTrigger (3)" && !gameObject.activeSelf) gameObject.SetActive(false);
+        if(gameObject.name == "AmbientTrigger (3)" && gameObject.activeSelf) gameObject.SetActive(false);
     }
 
     IEnumerator WaitActiveTrigger()

@@ -26,14 +26,14 @@ public class SpawnerMatches : MonoBehaviour
     }
 
     /// <summary>
-    /// Matches switched on in an earlier round are not switched off, so the number of active
-    /// matches can grow across restarts.
+    /// Matches switched on in an earlier round are switched off first, so each round has five.
     /// </summary>
     void RestartMatches()
     {
         matches.Clear();
         for (int i = 0; i < gameObject.transform.childCount; i++)
         {
+            gameObject.transform.GetChild(i).gameObject.SetActive(false);
             matches.Add(gameObject.transform.GetChild(i).gameObject);
         }
 

@@ -16,6 +16,6 @@ public class UIscript : MonoBehaviour
 
     void ActiveButtonAction(bool _bool, PROP_TYPE type)
     {
-        buttonAction.SetActive(_bool);
+        buttonAction.SetActive(_bool && type != PROP_TYPE.AUTO);
     }
 }

@@ -61,6 +61,7 @@ public class BossTests : GameTest
             Use("Back", 3.2f);
             Assert.Equal(level, GameManager.Instance.currentLevel);
         }
+        Assert.True(Engine.Find("PocongFigure").GetComponent<Animator>().enabled);
         Assert.Equal("AM_NormalTens", AudioController.music);
         Use("Back", 1.1f);
         Assert.Equal("AM_HighTensRun", AudioController.music);
@@ -90,5 +91,8 @@ public class BossTests : GameTest
         Assert.Equal(GAME_SCENE.EPISODE_SCENE, GameController.CurSCene);
         Assert.Equal("ID031-CH001-STG005-N000-T000-EscapeRoom-IntroMenu", UIDialogManager.Instances.teksDialog.text);
         Assert.True(Active("Unlocked"));
+        Run("wait 1");
+        Assert.False(Boss.jumpScareAfterDead.activeSelf);
+        Assert.Equal(5, Engine.Find("SpawnerMatches").ActiveChildCount());
     }
 }

@@ -25,6 +25,13 @@ public class LevelTests : GameTest
         Assert.Equal(Scene.LevelPositions[1], PlayerScript.Mt.position);
         Run("wait 6");
         Assert.False(Active("UILoadingTips"));
+        Use("Back", 2.2f);
+        Assert.Equal(0, ShownLevel);
+        Assert.Equal("CameraZone Camera", CameraManager.prevActiveCamera.name);
+        Run("tap 0 20", "wait 2");
+        Assert.True(PlayerScript.Mt.position.z < 21);
+        Use("Next", 7.2f);
+        Assert.Equal(1, ShownLevel);
         Use("Next", 3.2f);
         Assert.Equal("AM_NormalTens", AudioController.music);
         Use("Next", 3.2f);
@@ -67,14 +74,14 @@ public class LevelTests : GameTest
         WalkTo("AmbientTrigger (2)");
         Assert.True(Engine.Find("ScareFigure").GetComponent<Animator>().enabled);
         Assert.Contains("AM_Jumpscare", AudioController.playing);
-        WalkTo("AmbientTrigger (3)");
+        WalkTo("AmbientTrigger (5)");
         Assert.Contains("AM_Bats", AudioController.playing);
         Assert.Equal(1, Game.particleBat.playCount);
         Assert.True(Vector3.Distance(CameraManager.prevActiveCamera.transform.position, Game.particleBat.transform.position) < 5f);
-        Assert.False(Engine.Find("AmbientTrigger (3)").GetComponent<BoxCollider>().enabled);
+        Assert.False(Engine.Find("AmbientTrigger (5)").GetComponent<BoxCollider>().enabled);
         Run("wait 60");
         Assert.True(sfx.enabled);
-        Assert.False(Engine.Find("AmbientTrigger (3)").GetComponent<BoxCollider>().enabled);
+        Assert.False(Engine.Find("AmbientTrigger (5)").GetComponent<BoxCollider>().enabled);
     }
 
     [Fact]

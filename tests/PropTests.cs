@@ -115,6 +115,8 @@ public class PropTests : GameTest
         Assert.Equal("ID007-CH001-STG003-N002-T001", UIDialogManager.Instances.teksDialog.text);
         Assert.Contains("AM_Mystery", AudioController.playing);
         Assert.False(Engine.Find("TriggerAuto").activeSelf);
+        Run("call UIDialogManager.ButtonCloseDialog");
+        Assert.False(UIscript.instance.buttonAction.activeSelf);
     }
 }
 

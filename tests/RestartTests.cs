@@ -43,6 +43,7 @@ public class RestartTests : GameTest
         Assert.Equal(0f, Named("kurang").transform.rotation.eulerAngles.y, 1);
         Assert.True(Named("kurang").GetComponent<BoxCollider>().enabled);
         Assert.True(Named("TriggerAuto").activeSelf);
+        Assert.Equal(5, Named("SpawnerMatches").ActiveChildCount());
         Assert.Equal(Scene.LevelPositions[2] + new Vector3(0, 0, 24), kunti.transform.position);
         Assert.Equal(EnemyState.Idle, kunti.GetComponent<EnemyScript>().myEnemyState);
         Assert.True(Named("AmbientTrigger").GetComponent<BoxCollider>().enabled);
