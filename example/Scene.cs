@@ -45,6 +45,14 @@ public class Scene
         return box;
     }
 
+    /// <summary>A closed door: an active solid box stops whoever walks into it.</summary>
+    static GameObject Door(string name, GameObject parent, Vector3 position, float width, bool active = true)
+    {
+        var door = Make(name, parent, position, active);
+        Box(door, width, 3, 1).isTrigger = false;
+        return door;
+    }
+
     static GameObject Ground(string name, GameObject parent, Vector3 center, float width, float depth)
     {
         var go = Make(name, parent, center);
@@ -379,8 +387,8 @@ public class Scene
         boss.fieldOfViewAngle = 90;
         boss.parentStartPosBoss = Make("BossPoints", L(5), At(5, 0, 20));
         for (int i = 0; i < 4; i++) Make("Point" + i, boss.parentStartPosBoss, At(5, i % 2 == 0 ? -15 : 15, i < 2 ? 15 : 28));
-        boss.closeDoor = Make("CloseDoor", L(5), At(5, 0, 28), false);
-        boss.nextDoor = Make("NextDoor", L(5), At(5, 0, 29));
+        boss.closeDoor = Door("CloseDoor", L(5), At(5, 0, 29), 6, false);
+        boss.nextDoor = Door("NextDoor", L(5), At(5, 0, -3), 40);
         boss.autoTrigger = Prop("TriggerAuto (9)", L(5), At(5, 0, 0), PROP_TYPE.AUTO, "ID028-CH001-STG005-N010-T000", active: false).gameObject;
         // On the way out, the jump scare that the boss's death switches on.
         var afterDead = Ambient("AmbientTrigger (3)", L(5), At(5, 0, -3), AmbientTrigger.AmbientType.JUMPSCARE, "");
@@ -457,7 +465,7 @@ public class Scene
         {
             Item("2", stage, At(-5, -5), PROP_TYPE.MATCHES);
             for (int i = 0; i < (n == 39 ? 5 : 3); i++) Candle(stage, At(-10 + i * 5, 4));
-            room.DoorWithCandle = n == 18 ? next.gameObject : Make("CandleDoor", stage, At(0, 8));
+            room.DoorWithCandle = n == 18 ? next.gameObject : Door("CandleDoor", stage, At(0, 8), 30);
             if (n == 18) next.gameObject.SetActive(false);
         }
         if (n == 49)

@@ -56,8 +56,10 @@ public class LevelTests : GameTest
         Assert.Equal("AM_MidTens", AudioController.music);
         Assert.True(Active("Tutorial4"));
         Run("call UIMenuManager.DisableTutorial");
-        Use("Back", 3.2f);
-        Assert.Equal(4, ShownLevel);
+        WalkTo("Back");
+        Assert.True(PlayerScript.Mt.position.z > Scene.LevelPositions[5].z - 3);
+        Assert.Contains("not pressed", Run("call PlayerScript.ButtonAction"));
+        Assert.Equal(5, ShownLevel);
     }
 
     [Fact]

@@ -151,9 +151,12 @@ public class RoomTests : GameTest
         Assert.Equal(3, Rooms.totalCandle);
         Assert.True(InStage(18, "Next").activeSelf);
         GoToStage(22);
-        Assert.True(InStage(22, "CandleDoor").activeSelf);
+        WalkTo(In(22, 0, 10));
+        Assert.InRange(PlayerScript.Mt.position.z, In(22, 0, 6).z, In(22, 0, 7.5f).z);
         LightCandles(22, 3);
         Assert.False(InStage(22, "CandleDoor").activeSelf);
+        UseIn(22, 0, 10);
+        Assert.True(Active("UINextMiniGame"));
     }
 
     [Fact]
@@ -168,8 +171,8 @@ public class RoomTests : GameTest
         Assert.False(InStage(39, "Pocong").GetComponent<NavMeshAgent>().enabled);
         Run("wait 2.1");
         Assert.True(InStage(39, "Pocong").GetComponent<NavMeshAgent>().enabled);
-        Run("call GameManager.ButtonRestart", "wait 1.1");
-        PlayRoom(5);
+        Run("call UIMenuManager.ButtonSettingPressed", "call UIMenuManager.ButtonHomePressed", "call UIMenuManager.ButtonExitGamePressed", "wait 1.1");
+        PlayRoom(5, fromStartUp: false);
         GoToStage(47);
         Assert.False(InStage(47, "Kunti").activeSelf);
         UseIn(47, 5, 0);
