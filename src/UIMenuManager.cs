@@ -989,7 +989,7 @@ public class UIMenuManager : MonoBehaviour
             PlayerPrefs.SetInt("DeadCountStoryMode", AnalyticsManager.DeadCountStoryMode);
 
             
-            // The total death counter is sent and saved here but not incremented in this method.
+            AnalyticsManager.DeadCountTotal++;
             AnalyticsManager.SendData("DeadCountTotal", AnalyticsManager.DeadCountTotal);           
             PlayerPrefs.SetInt("DeadCountTotal", AnalyticsManager.DeadCountTotal);
         }
@@ -1009,16 +1009,19 @@ public class UIMenuManager : MonoBehaviour
             AnalyticsManager.SendData("DeadCountEscapeRoom", AnalyticsManager.DeadCountEscapeRoom);
             PlayerPrefs.SetInt("DeadCountEscapeRoom", AnalyticsManager.DeadCountEscapeRoom);
 
+            AnalyticsManager.DeadCountTotal++;
             AnalyticsManager.SendData("DeadCountTotal", AnalyticsManager.DeadCountTotal);
             PlayerPrefs.SetInt("DeadCountTotal", AnalyticsManager.DeadCountTotal);
 
             newBestTimer.text = ("") + FormatTime(MiniGamesManager.instance.bestTimer);
+            // The room's best time is kept under BestTimer1 ... BestTimer5, ten stages a room.
+            string bestTimerRoom = "BestTimer" + (MiniGamesManager.instance.currentStage / 10 + 1);
             // Writing 0 when the key already reads 0 leaves the value unchanged.
-            if (PlayerPrefs.GetFloat("BestTimer") == 0)
+            if (PlayerPrefs.GetFloat(bestTimerRoom) == 0)
             {
-                PlayerPrefs.SetFloat("BestTimer", 0);
+                PlayerPrefs.SetFloat(bestTimerRoom, 0);
             }
-            currentBestTimer.text =("")+ FormatTime(PlayerPrefs.GetFloat("BestTimer"));
+            currentBestTimer.text =("")+ FormatTime(PlayerPrefs.GetFloat(bestTimerRoom));
         }
     }
 

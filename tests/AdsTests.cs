@@ -128,5 +128,11 @@ public class AdsTests : GameTest
         Assert.Equal(new[] { "StoryModePlayedCount", "DeadCountStoryMode", "DeadCountTotal" }, names);
         Assert.Equal(1, PlayerPrefs.GetInt("DeadCountStoryMode"));
         Assert.Equal(1, PlayerPrefs.GetInt("StoryModePlayedCount"));
+        Assert.Equal(1, PlayerPrefs.GetInt("DeadCountTotal"));
+        Run("call UIMenuManager.ButtonRevivePressed", "wait 1.1");
+        PlayerScript.Instance.TakeDamage(3);
+        Run("wait 1.1", "call PlayerScript.PlayerDead");
+        Assert.Equal(("DeadCountTotal", (float?)2f), GameAnalytics.designEvents.Last());
+        Assert.Equal(2, PlayerPrefs.GetInt("DeadCountTotal"));
     }
 }

@@ -98,6 +98,7 @@ public class RoomTests : GameTest
     public void TheKuntiComesWhenTheStageTimeIsUpAndKillsOnTouch()
     {
         PlayRoom(1);
+        PlayerPrefs.SetFloat("BestTimer1", 97.416f);
         var kunti = KuntiScript.Instance;
         Run(FormattableString.Invariant($"wait {Scene.StageTimer - 0.2f}"));
         Assert.False(kunti.transform.GetChild(1).GetComponent<SkinnedMeshRenderer>().enabled);
@@ -111,7 +112,9 @@ public class RoomTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("DeadbyKuntiTimeOut"));
         Run("call PlayerScript.PlayerDead");
         Assert.True(Active("UIGameOverMiniGames"));
+        Assert.Equal("01:37:416", UIMenuManager.Instance.currentBestTimer.text);
         Assert.Contains(("DeadByRoom 1", (float?)1f), GameAnalytics.designEvents);
+        Assert.Equal(1, PlayerPrefs.GetInt("DeadCountTotal"));
     }
 
     [Fact]
