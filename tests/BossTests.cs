@@ -50,10 +50,7 @@ public class BossTests : GameTest
     [Fact]
     public void AfterThePocongTheHallChaseAndDeathOnLevelZeroEndTheEpisode()
     {
-        LightTheCandles();
-        FlashTheBoss(5);
-        Run("call PocongScript.DissapearWhenDie", "call UIDialogManager.ButtonCloseDialog");
-        WalkTo("TriggerAuto (9)");
+        KillThePocong();
         Assert.Equal("ID028-CH001-STG005-N010-T000", UIDialogManager.Instances.teksDialog.text);
         Run("call UIDialogManager.ButtonCloseDialog");
         foreach (int level in new[] { 4, 3, 2 })

@@ -20,12 +20,9 @@ public class CombatTests : GameTest
     /// </summary>
     void BackInLevelTwoWithTheFlash()
     {
-        LightTheCandles();
-        FlashTheBoss(5);
-        Run("call PocongScript.DissapearWhenDie", "call UIDialogManager.ButtonCloseDialog");
-        WalkTo("TriggerAuto (9)");
+        KillThePocong();
         Run("call UIDialogManager.ButtonCloseDialog");
-        foreach (int level in new[] { 4, 3, 2 }) Use("Back", 2.2f);
+        for (int level = 4; level >= 2; level--) Use("Back", 2.2f);
         Assert.Equal(2, Game.currentLevel);
         Game.valueBattery = 1;
     }

@@ -82,6 +82,15 @@ public abstract class GameTest
         }
     }
 
+    /// <summary>The boss killed and gone, and the player at the auto prop that its death switches on.</summary>
+    protected void KillThePocong()
+    {
+        LightTheCandles();
+        FlashTheBoss(5);
+        Run("call PocongScript.DissapearWhenDie", "call UIDialogManager.ButtonCloseDialog");
+        WalkTo("TriggerAuto (9)");
+    }
+
     protected static PocongScript Boss => PocongScript.instance;
     protected static bool Visible(GameObject enemy) => enemy.transform.GetChild(1).GetComponent<SkinnedMeshRenderer>().enabled;
 
