@@ -671,6 +671,7 @@ public class UIMenuManager : MonoBehaviour
         deadInGameads = false;
         deadMiniGameads = false;
         lowBatteryads = false;
+        AdMobController.Instance.BannerShow();
 
         GameManager.Instance.StoryModePlayedCountTimer = 0;
 
@@ -813,10 +814,9 @@ public class UIMenuManager : MonoBehaviour
         {
             currentTimeEnding.text = ("") + FormatTime(MiniGamesManager.instance.bestTimer);
 
-            // The stored best is replaced only when the rounded run time is strictly lower; a run
-            // of 42.4 rounds to 42 and beats a stored 42.6, while an equal rounded time keeps the
-            // old record.
-            if (Mathf.RoundToInt(MiniGamesManager.instance.bestTimer) < PlayerPrefs.GetFloat("BestTimer1"))
+            // The stored best is replaced only when the run time is strictly lower; an equal time
+            // keeps the old record.
+            if (MiniGamesManager.instance.bestTimer < PlayerPrefs.GetFloat("BestTimer1"))
             {
                 PlayerPrefs.SetFloat("BestTimer1", MiniGamesManager.instance.bestTimer);
             }
@@ -836,7 +836,7 @@ public class UIMenuManager : MonoBehaviour
         {
             currentTimeEnding.text = ("") + FormatTime(MiniGamesManager.instance.bestTimer);
 
-            if (Mathf.RoundToInt(MiniGamesManager.instance.bestTimer) < PlayerPrefs.GetFloat("BestTimer2"))
+            if (MiniGamesManager.instance.bestTimer < PlayerPrefs.GetFloat("BestTimer2"))
             {
                 PlayerPrefs.SetFloat("BestTimer2", MiniGamesManager.instance.bestTimer);
             }
@@ -854,7 +854,7 @@ public class UIMenuManager : MonoBehaviour
         {
             currentTimeEnding.text = ("") + FormatTime(MiniGamesManager.instance.bestTimer);
 
-            if (Mathf.RoundToInt(MiniGamesManager.instance.bestTimer) < PlayerPrefs.GetFloat("BestTimer3"))
+            if (MiniGamesManager.instance.bestTimer < PlayerPrefs.GetFloat("BestTimer3"))
             {
                 PlayerPrefs.SetFloat("BestTimer3", MiniGamesManager.instance.bestTimer);
             }
@@ -872,7 +872,7 @@ public class UIMenuManager : MonoBehaviour
         {
             currentTimeEnding.text = ("") + FormatTime(MiniGamesManager.instance.bestTimer);
 
-            if (Mathf.RoundToInt(MiniGamesManager.instance.bestTimer) < PlayerPrefs.GetFloat("BestTimer4"))
+            if (MiniGamesManager.instance.bestTimer < PlayerPrefs.GetFloat("BestTimer4"))
             {
                 PlayerPrefs.SetFloat("BestTimer4", MiniGamesManager.instance.bestTimer);
             }
@@ -890,7 +890,7 @@ public class UIMenuManager : MonoBehaviour
         {
             currentTimeEnding.text = ("") + FormatTime(MiniGamesManager.instance.bestTimer);
 
-            if (Mathf.RoundToInt(MiniGamesManager.instance.bestTimer) < PlayerPrefs.GetFloat("BestTimer5"))
+            if (MiniGamesManager.instance.bestTimer < PlayerPrefs.GetFloat("BestTimer5"))
             {
                 PlayerPrefs.SetFloat("BestTimer5", MiniGamesManager.instance.bestTimer);
             }

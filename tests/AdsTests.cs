@@ -118,6 +118,10 @@ public class AdsTests : GameTest
         Assert.False(UIMenuManager.nextMiniGameAds);
         Run("call UIMenuManager.ButtonSettingPressed", "call UIMenuManager.ButtonHomePressed", "call UIMenuManager.ButtonExitGamePressed");
         Assert.True(AdMob.bannerView.shown);
+        DieInStory();
+        Assert.False(AdMob.bannerView.shown);
+        Run("call UIMenuManager.ButtonCancelRevivePressed");
+        Assert.True(AdMob.bannerView.shown);
     }
 
     [Fact]

@@ -264,6 +264,9 @@ public class RoomTests : GameTest
         UIMenuManager.Instance.EndingEscapeRoom();
         Assert.Equal(42.4f, PlayerPrefs.GetFloat("BestTimer1"));
         Assert.Equal("00:42:400", UIMenuManager.Instance.bestTimeEnding.text);
+        Rooms.bestTimer = 42.45f;
+        UIMenuManager.Instance.EndingEscapeRoom();
+        Assert.Equal(42.4f, PlayerPrefs.GetFloat("BestTimer1"));
     }
 }
 
