@@ -127,9 +127,19 @@ public class Host
             string place = GameController.CurSCene == GAME_SCENE.INGAME ? "level " + gm.currentLevel : "stage " + MiniGamesManager.instance.currentStage;
             text.WriteLine($"player: {place}, at {scene.player.transform.position}, health {gm.player.health}, battery {Mathf.RoundToInt(gm.valueBattery * 100)}%, speed {(agent.enabled ? agent.speed : 0)}"
                 + (scene.player.GetComponent<Animator>().GetBool("isDead") ? ", dead" : ""));
+            var attack = UIscript.instance.buttonAttack;
             text.WriteLine("camera: " + (CameraManager.prevActiveCamera ? CameraManager.prevActiveCamera.name : "none")
+                + ", torch " + (PlayerScript.Instance.LightHp.activeSelf ? "on" : "off")
                 + ", beam " + (PlayerScript.Instance.LightHp.GetComponent<VLB.VolumetricLightBeam>().enabled ? "on" : "off")
-                + ", action button " + (UIscript.instance.buttonAction.activeInHierarchy ? "shown" : "hidden"));
+                + ", action button " + (UIscript.instance.buttonAction.activeInHierarchy ? "shown" : "hidden")
+                + ", attack button " + (!attack.activeInHierarchy ? "hidden" : attack.GetComponent<Button>().interactable ? "ready" : "cooling"));
+            // What stands in the level or stage in play: only the objects that are on.
+            var here = Engine.All.Where(o => o.activeInHierarchy).ToList();
+            Line(text, "enemies", here.Where(o => o.layer == Scene.EnemyLayer).Select(o => $"{o.name} at {o.transform.position}, "
+                + (o.transform.GetChild(1).GetComponent<SkinnedMeshRenderer>().enabled ? "shown" : "hidden")
+                + (o.GetComponent<Animator>().controller != null ? ", " + o.GetComponent<Animator>().state : "")));
+            Line(text, "candles", here.Where(o => o.tag == "Candle").Select(o => $"{o.transform.position} " + (o.transform.GetChild(0).gameObject.activeSelf ? "lit" : "out")));
+            Line(text, "items", here.Where(o => o.GetComponent<ItemScript>() != null).Select(o => $"{o.name} at {o.transform.position}"));
             text.WriteLine("inventory: " + string.Join(", ", gm.idInventoryCollected.Select(id => gm.spriteItems[id].name)) + (gm.totalMatches > 0 ? $" ({gm.totalMatches} matches)" : ""));
         }
         var particles = Engine.FindAll<ParticleSystem>().Where(p => p.playCount > 0).Select(p => $"{p.name} x{p.playCount}").ToList();
@@ -144,5 +154,10 @@ public class Host
             + $"InMobi interstitial {inmobi.interstitialAd.showCount}, rewarded {inmobi.rewardedVideoAd.showCount}; banner {(admob.bannerView.shown ? "shown" : "hidden")}");
         if (Application.openedURLs.Count > 0) text.WriteLine("opened: " + string.Join(", ", Application.openedURLs));
         return text.ToString();
+    }
+
+    static void Line(TextWriter text, string title, IEnumerable<string> entries)
+    {
+        if (entries.Any()) text.WriteLine(title + ": " + string.Join("; ", entries));
     }
 }

@@ -206,7 +206,7 @@ public class Scene
         menu.UIPopUpMiniGames.AddComponent<Animator>().enabled = false;
 
         menu.UIHud = Panel("UIHud", canvas);
-        Buttons(menu.UIHud, "ButtonSettingPressed");
+        Buttons(menu.UIHud, "ButtonSettingPressed", "UILowBattery");
         var uiScript = managers.AddComponent<UIscript>();
         uiScript.spriteButtonAttack = new[] { Blank("attack"), Blank("attack off") };
         var attack = Picture("ButtonAttack", menu.UIHud);
