@@ -128,6 +128,7 @@ public class AdsManagerCheck : MonoBehaviour
 				UIMenuManager.deadMiniGameads = false;
 			} else if (UIMenuManager.lowBatteryads == true) {
 				GameManager.Instance.valueBattery = 1;
+				PlayerScript.Instance.LightHp.SetActive (true);
 				GameManager.hitPoint = PlayerScript.Mt.position;
 				UIMenuManager.Instance.UIBattery.SetActive (false);
 				UIMenuManager.Instance.DamageAnim.SetInteger ("healthPlayer", GameManager.Instance.player.health);
@@ -226,6 +227,7 @@ public class AdsManagerCheck : MonoBehaviour
 			UIMenuManager.deadMiniGameads = false;
 		} else if (UIMenuManager.lowBatteryads == true) {
 			GameManager.Instance.valueBattery = 1;
+			PlayerScript.Instance.LightHp.SetActive (true);
 			GameManager.hitPoint = PlayerScript.Mt.position;
 			UIMenuManager.Instance.UIBattery.SetActive (false);
 			UIMenuManager.Instance.DamageAnim.SetInteger ("healthPlayer", GameManager.Instance.player.health);
@@ -318,6 +320,7 @@ public class AdsManagerCheck : MonoBehaviour
 			UIMenuManager.deadMiniGameads = false;
 		} else if (UIMenuManager.lowBatteryads == true) {
 			GameManager.Instance.valueBattery = 1;
+			PlayerScript.Instance.LightHp.SetActive (true);
 			GameManager.hitPoint = PlayerScript.Mt.position;
 			UIMenuManager.Instance.UIBattery.SetActive (false);
 			UIMenuManager.Instance.DamageAnim.SetInteger ("healthPlayer", GameManager.Instance.player.health);

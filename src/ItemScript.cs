@@ -17,6 +17,7 @@ public class ItemScript : MonoBehaviour, Ipickable
 
         if (base.gameObject.GetComponent<PropClass>()._proptype == PROP_TYPE.BATTERY)
         {
+            PlayerScript.Instance.LightHp.SetActive(true);
             // Each battery adds half a charge, capped at 1, so a charge of 0.7 becomes 1 rather
             // than 1.2.
             if (GameManager.Instance.valueBattery + 0.5f >= 1f)

@@ -66,12 +66,15 @@ public class AdsTests : GameTest
     public void BatteryAdRefillsAndCancellingClosesThePanel()
     {
         StartStory();
-        Game.valueBattery = 0.1f;
+        Game.valueBattery = 0;
+        Run("wait 0.1");
+        Assert.False(PlayerScript.Instance.LightHp.activeSelf);
         Run("call UIMenuManager.UILowBattery");
         Assert.True(Active("UIBattery"));
         Assert.Contains("IN_Battery_Notif", AudioController.playing);
         Run("call UIMenuManager.ButtonAddBatteryPressed");
         Assert.Equal(1f, Game.valueBattery);
+        Assert.True(PlayerScript.Instance.LightHp.activeSelf);
         Assert.False(Active("UIBattery"));
         Game.valueBattery = 0.1f;
         Run("call UIMenuManager.UILowBattery", "call UIMenuManager.ButtonCancelAddBatteryPressed");

@@ -27,9 +27,12 @@ public class PropTests : GameTest
     public void BatteryAddsHalfUpToFull()
     {
         Travel(2);
-        Game.valueBattery = 0.3f;
+        Game.valueBattery = 0;
+        Run("wait 0.1");
+        Assert.False(PlayerScript.Instance.LightHp.activeSelf);
         Use("Battery");
-        Assert.Equal(0.8f, Game.valueBattery, 3);
+        Assert.Equal(0.5f, Game.valueBattery, 3);
+        Assert.True(PlayerScript.Instance.LightHp.activeSelf);
         Engine.Find("Battery").SetActive(true);
         Game.valueBattery = 0.7f;
         Use("Battery");
