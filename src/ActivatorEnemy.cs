@@ -23,6 +23,8 @@ public class ActivatorEnemy : MonoBehaviour {
     }
 
     void OnEnable () {
+        // Removed first, so enabling the object again does not subscribe it twice.
+        EventManager.onRestart -= Restart;
         EventManager.onRestart += Restart;
         // Stages 39 and 47 start the delay as soon as this is enabled, without waiting for the
         // player to enter the trigger.
@@ -40,6 +42,8 @@ public class ActivatorEnemy : MonoBehaviour {
     }
 
     private void Restart() {
+        // A delay still pending from before the restart would wake the enemy without new contact.
+        StopAllCoroutines();
         if(CekActiveAnim) enemy.GetComponent<Animator>().enabled = true;
         else enemy.GetComponent<Animator>().enabled = false;
         // The agent is turned off before moving the transform so the teleport to the start

@@ -116,7 +116,7 @@ public class GameManager : MonoBehaviour
 
   
 
-    public void GetPoint(Animator playerAnim, float timeDelayIdle)
+    public void GetPoint(Animator playerAnim, ref float timeDelayIdle)
     {
         if (Input.GetMouseButtonDown(0))
         {

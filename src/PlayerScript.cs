@@ -213,9 +213,8 @@ public class PlayerScript : MonoBehaviour, Idamageable
 
     void Movement()
     {
-        // The idle timer is passed in, so this player's idle countdown can affect how the point is
-        // taken.
-        GameManager.Instance.GetPoint(playerAnim, timeDelayIdle);
+        // The idle timer is passed by reference, so a tap restarts this player's idle countdown.
+        GameManager.Instance.GetPoint(playerAnim, ref timeDelayIdle);
         GameManager.Instance.MovePlayer(navPlayer, playerAnim);
     }
 
@@ -355,9 +354,9 @@ public class PlayerScript : MonoBehaviour, Idamageable
     }
 
     private void OnTriggerExit(Collider col)  {
-        // Leaving any prop clears currentItem, even if it is not the one stored, so overlapping
-        // props can hide the action button.
-        if (currentItem != null && col.gameObject.GetComponent<PropClass>() != null)
+        // Only leaving the stored prop clears currentItem, so an overlapping prop left behind
+        // does not hide the action button.
+        if (currentItem != null && col.gameObject == currentItem)
         {
             GameManager.Instance.ActiveButtonAction(false, currentItem.GetComponent<PropClass>()._proptype);
             currentItem = null;

@@ -640,7 +640,7 @@ public class UIMenuManager : MonoBehaviour
     public void ButtonSfxSettingPressed()
     {
         Audiomanager.SfxOnOff();       
-        if (Audiomanager._music)
+        if (AudioController.GetCategoryVolume("SFX") == 1f)
         {
             Audiomanager.PlaySound("IN_Switch_OnOff", Audiomanager.audioListen.transform);
         }

@@ -221,6 +221,9 @@ public class RoomTests : GameTest
         PlayRoom(1);
         GoToStage(7);
         var sleeper = InStage(7, "Pocong");
+        WalkTo(In(7, 0, -5));
+        Run(FormattableString.Invariant($"tap {In(7, 0, -2).x} {In(7, 0, -2).z}"), "wait 1", "call GameManager.ButtonRestart", "wait 3");
+        Assert.False(sleeper.GetComponent<NavMeshAgent>().enabled);
         WalkTo(In(7, 0, -2));
         Assert.False(sleeper.GetComponent<NavMeshAgent>().enabled);
         Assert.DoesNotContain("AM_Jumpscare", AudioController.playing);

@@ -111,6 +111,8 @@ namespace UnityEngine
             return c;
         }
 
+        public void StopAllCoroutines() => Engine.StopAll(this);
+
         public static void print(object message) => Debug.Log(message);
     }
 
@@ -295,6 +297,11 @@ namespace UnityEngine
         }
 
         static void Stop(Coroutine c) { c.done = true; coroutines.Remove(c); }
+
+        internal static void StopAll(MonoBehaviour owner)
+        {
+            foreach (var c in coroutines.Where(c => c.owner == owner).ToList()) Stop(c);
+        }
 
         internal static void Wake(Component c)
         {
