@@ -48,7 +48,6 @@ public class GameManager : MonoBehaviour
     public bool jumpScareKuntiHall;
 
 
-    [Header("minggu 4")]
     public GameObject closeDoorBoss;
 
     public GameObject StoryGame;
