@@ -123,13 +123,13 @@ public class AdsManagerCheck : MonoBehaviour
 				// Restart first, then the agent is turned off, then the stage moves. The AdMob and
 				// InMobi reward handlers repeat this exact sequence and must stay in step.
 				GameManager.Instance.ButtonRestart ();
-				PlayerScript.Mt.gameObject.GetComponent<UnityEngine.AI.NavMeshAgent> ().enabled = false;
+				PlayerScript.playerTransform.gameObject.GetComponent<UnityEngine.AI.NavMeshAgent> ().enabled = false;
 				MiniGamesManager.instance.MoveStage (MiniGamesManager.instance.currentStage, true);
 				UIMenuManager.deadMiniGameads = false;
 			} else if (UIMenuManager.lowBatteryads == true) {
 				GameManager.Instance.valueBattery = 1;
 				PlayerScript.Instance.LightHp.SetActive (true);
-				GameManager.hitPoint = PlayerScript.Mt.position;
+				GameManager.hitPoint = PlayerScript.playerTransform.position;
 				UIMenuManager.Instance.UIBattery.SetActive (false);
 				UIMenuManager.Instance.DamageAnim.SetInteger ("healthPlayer", GameManager.Instance.player.health);
 				UIMenuManager.Instance.DamageAnim.SetTrigger ("triggerPause");
@@ -222,13 +222,13 @@ public class AdsManagerCheck : MonoBehaviour
 			UIMenuManager.deadInGameads = false;
 		} else if (UIMenuManager.deadMiniGameads == true) {
 			GameManager.Instance.ButtonRestart ();
-			PlayerScript.Mt.gameObject.GetComponent<UnityEngine.AI.NavMeshAgent> ().enabled = false;
+			PlayerScript.playerTransform.gameObject.GetComponent<UnityEngine.AI.NavMeshAgent> ().enabled = false;
 			MiniGamesManager.instance.MoveStage (MiniGamesManager.instance.currentStage, true);
 			UIMenuManager.deadMiniGameads = false;
 		} else if (UIMenuManager.lowBatteryads == true) {
 			GameManager.Instance.valueBattery = 1;
 			PlayerScript.Instance.LightHp.SetActive (true);
-			GameManager.hitPoint = PlayerScript.Mt.position;
+			GameManager.hitPoint = PlayerScript.playerTransform.position;
 			UIMenuManager.Instance.UIBattery.SetActive (false);
 			UIMenuManager.Instance.DamageAnim.SetInteger ("healthPlayer", GameManager.Instance.player.health);
 			UIMenuManager.Instance.DamageAnim.SetTrigger ("triggerPause");
@@ -315,13 +315,13 @@ public class AdsManagerCheck : MonoBehaviour
 			UIMenuManager.deadInGameads = false;
 		} else if (UIMenuManager.deadMiniGameads == true) {
 			GameManager.Instance.ButtonRestart ();
-			PlayerScript.Mt.gameObject.GetComponent<UnityEngine.AI.NavMeshAgent> ().enabled = false;
+			PlayerScript.playerTransform.gameObject.GetComponent<UnityEngine.AI.NavMeshAgent> ().enabled = false;
 			MiniGamesManager.instance.MoveStage (MiniGamesManager.instance.currentStage, true);
 			UIMenuManager.deadMiniGameads = false;
 		} else if (UIMenuManager.lowBatteryads == true) {
 			GameManager.Instance.valueBattery = 1;
 			PlayerScript.Instance.LightHp.SetActive (true);
-			GameManager.hitPoint = PlayerScript.Mt.position;
+			GameManager.hitPoint = PlayerScript.playerTransform.position;
 			UIMenuManager.Instance.UIBattery.SetActive (false);
 			UIMenuManager.Instance.DamageAnim.SetInteger ("healthPlayer", GameManager.Instance.player.health);
 			UIMenuManager.Instance.DamageAnim.SetTrigger ("triggerPause");

@@ -24,7 +24,7 @@ public class CameraScript : MonoBehaviour {
             case CAMERA_TYPE.FOLLOW:
                 // Moves 2 * deltaTime of the remaining gap per frame; at 60 fps about 3.3% closer
                 // each frame.
-                gameObject.transform.position = Vector3.Lerp(gameObject.transform.position, PlayerScript.Mt.position + offset, 2 * Time.deltaTime);
+                gameObject.transform.position = Vector3.Lerp(gameObject.transform.position, PlayerScript.playerTransform.position + offset, 2 * Time.deltaTime);
                 break;
             case CAMERA_TYPE.LOOK_AT:
                 gameObject.transform.LookAt(PlayerScript.headPlayer);

@@ -44,6 +44,6 @@ public class EnemyManager : MonoBehaviour
     {
         kuntiNangis.SetActive(true);
         candles.Clear();
-        AddCandleOn(PlayerScript.Mt.gameObject);
+        AddCandleOn(PlayerScript.playerTransform.gameObject);
     }
 }

@@ -68,15 +68,15 @@ public class EnemyMiniGame : MonoBehaviour
                     }
                     // The player is followed only while not attacking, so the enemy stays put
                     // during the attack animation.
-                    if(!enemyAnimMiniGame.GetBool("isAttack")) nav.destination = PlayerScript.Mt.position;
+                    if(!enemyAnimMiniGame.GetBool("isAttack")) nav.destination = PlayerScript.playerTransform.position;
                 } else if(!nav.enabled && myName == EnemyNameMiniGame.KUNTI) {
                     if(enemyAnimMiniGame.GetBool("isActive")) enemyAnimMiniGame.SetBool("isActive", false);
                 }
             } else if(myTipe == EnemyTipeMiniGame.STATIC && myName == EnemyNameMiniGame.ACTIVATOR) {
                 // Within 10 units the static activator faces the player and plays the jumpscare
                 // once until restart.
-                if(Vector3.Distance(gameObject.transform.position, PlayerScript.Mt.position) < 10) {
-                    gameObject.transform.LookAt(PlayerScript.Mt);
+                if(Vector3.Distance(gameObject.transform.position, PlayerScript.playerTransform.position) < 10) {
+                    gameObject.transform.LookAt(PlayerScript.playerTransform);
                     if(!startJumpScareStatic) {
                         Audiomanager.PlaySound("AM_Jumpscare", Audiomanager.audioListen.transform);
                         startJumpScareStatic = true;

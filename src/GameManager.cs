@@ -1213,7 +1213,7 @@ public class GameManager : MonoBehaviour
             EnemyManager.Instance.bossKunti.GetComponent<KuntiScript>().inAction = false;
             // The boss spawns 15 units behind the player along z.
             EnemyManager.Instance.bossKunti.transform.position = new Vector3(mainPlayer.transform.position.x, mainPlayer.transform.position.y, mainPlayer.transform.position.z - 15);
-            EnemyManager.Instance.bossKunti.transform.LookAt(PlayerScript.Mt);
+            EnemyManager.Instance.bossKunti.transform.LookAt(PlayerScript.playerTransform);
             Audiomanager.StopMusic();
             Audiomanager.PlayMusic("AM_HighTensRun");
             UIMenuManager.Instance.UIStartJumpScare(0);

@@ -147,7 +147,7 @@ public class KuntiScript : MonoBehaviour, Idamageable
         // X is a world offset but Z runs along the player's facing, e.g. X=16, Z=-17 with the
         // player facing +Z puts the ghost 16 right and 17 behind.
         base.gameObject.transform.position =
-            new Vector3(PlayerScript.Mt.position.x + SpawnRandomX, 0, PlayerScript.Mt.position.z) + PlayerScript.Mt.forward * SpawnRandomZ;
+            new Vector3(PlayerScript.playerTransform.position.x + SpawnRandomX, 0, PlayerScript.playerTransform.position.z) + PlayerScript.playerTransform.forward * SpawnRandomZ;
     }
 
     void DelaySpawn()
@@ -215,7 +215,7 @@ public class KuntiScript : MonoBehaviour, Idamageable
                 {
                     speedMove = 6f;
                 }
-                base.gameObject.transform.LookAt(PlayerScript.Mt);
+                base.gameObject.transform.LookAt(PlayerScript.playerTransform);
                 base.gameObject.transform.Translate(0, 0, speedMove * Time.deltaTime);
                 if (GameController.CurSCene == GAME_SCENE.INGAME)
                 {

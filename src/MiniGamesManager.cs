@@ -75,8 +75,8 @@ public class MiniGamesManager : MonoBehaviour
             // Only the previous room is switched off, so stages are expected to advance by one.
             MiniGames.transform.GetChild(current - 1).gameObject.SetActive(false);
         }
-        PlayerScript.Mt.position = currentGo.GetComponent<MiniGamesClass>().spawnPoint.position;
-        PlayerScript.Mt.rotation = currentGo.GetComponent<MiniGamesClass>().spawnPoint.rotation;
+        PlayerScript.playerTransform.position = currentGo.GetComponent<MiniGamesClass>().spawnPoint.position;
+        PlayerScript.playerTransform.rotation = currentGo.GetComponent<MiniGamesClass>().spawnPoint.rotation;
 
         // Clears the ghost's fixed point for rooms without one, so a previous room's point is not
         // reused.
@@ -90,7 +90,7 @@ public class MiniGamesManager : MonoBehaviour
         }
 
         // The agent is switched on after the move.
-        PlayerScript.Mt.gameObject.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled = true;
+        PlayerScript.playerTransform.gameObject.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled = true;
         GameManager.hitPoint = currentGo.GetComponent<MiniGamesClass>().spawnPoint.position;
     }
 
@@ -127,8 +127,8 @@ public class MiniGamesManager : MonoBehaviour
             {
                 MiniGames.transform.GetChild(current - 1).gameObject.SetActive(false);
             }
-            PlayerScript.Mt.position = currentGo.GetComponent<MiniGamesClass>().spawnPoint.position;
-            PlayerScript.Mt.rotation = currentGo.GetComponent<MiniGamesClass>().spawnPoint.rotation;
+            PlayerScript.playerTransform.position = currentGo.GetComponent<MiniGamesClass>().spawnPoint.position;
+            PlayerScript.playerTransform.rotation = currentGo.GetComponent<MiniGamesClass>().spawnPoint.rotation;
 
             if(currentGo.GetComponent<MiniGamesClass>().spawnKuntiPoint != null)
             {
@@ -139,7 +139,7 @@ public class MiniGamesManager : MonoBehaviour
                 KuntiScript.Instance.spawnPoint = null;
             }
 
-            PlayerScript.Mt.gameObject.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled = true;
+            PlayerScript.playerTransform.gameObject.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled = true;
             GameManager.hitPoint = currentGo.GetComponent<MiniGamesClass>().spawnPoint.position;
         }
         else if(isLoading){

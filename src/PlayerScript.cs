@@ -5,13 +5,13 @@ using UnityEngine.AI;
 using UnityEngine.UI;
 
 /// <summary>
-/// Static Instance, Mt and headPlayer point at the last player that ran Awake or Start, so only one
-/// player should be in a scene at a time.
+/// Static Instance, playerTransform and headPlayer point at the last player that ran Awake or
+/// Start, so only one player should be in a scene at a time.
 /// </summary>
 public class PlayerScript : MonoBehaviour, Idamageable
 {
     public static PlayerScript Instance;
-    public static Transform Mt;
+    public static Transform playerTransform;
     public static Transform headPlayer;
 
     private NavMeshAgent navPlayer;
@@ -28,7 +28,7 @@ public class PlayerScript : MonoBehaviour, Idamageable
     private void Awake()
     {
         Instance = this;
-        Mt = transform;
+        playerTransform = transform;
     }
     void Start()
     {

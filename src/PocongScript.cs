@@ -435,7 +435,7 @@ public class PocongScript : MonoBehaviour, Idamageable
 
     public void DissapearWhenDie()
     {
-        GameManager.hitPoint = PlayerScript.Mt.position;
+        GameManager.hitPoint = PlayerScript.playerTransform.position;
         UIDialogManager.Instances.AssignDialog("ID027-CH001-STG005-N009-T000");
         gameObject.transform.GetChild(1).gameObject.GetComponent<SkinnedMeshRenderer>().enabled = false;
         navEnemy.enabled = false;

@@ -286,7 +286,7 @@ public class UIMenuManager : MonoBehaviour
         {
             UITutorialParent.SetActive(true);
 
-            GameManager.hitPoint = PlayerScript.Mt.position;
+            GameManager.hitPoint = PlayerScript.playerTransform.position;
             UITutorial[index].SetActive(true);           
             PlayerPrefs.SetInt("Tutorial1", 1);
             
@@ -297,7 +297,7 @@ public class UIMenuManager : MonoBehaviour
         {
             UITutorialParent.SetActive(true);
 
-            GameManager.hitPoint = PlayerScript.Mt.position;
+            GameManager.hitPoint = PlayerScript.playerTransform.position;
             UITutorial[index].SetActive(true);
             PlayerPrefs.SetInt("Tutorial3", 1);
         }
@@ -307,7 +307,7 @@ public class UIMenuManager : MonoBehaviour
         {
             UITutorialParent.SetActive(true);
 
-            GameManager.hitPoint = PlayerScript.Mt.position;
+            GameManager.hitPoint = PlayerScript.playerTransform.position;
             UITutorial[index].SetActive(true);
             PlayerPrefs.SetInt("Tutorial4", 1);
         }
@@ -317,7 +317,7 @@ public class UIMenuManager : MonoBehaviour
         {
             UITutorialParent.SetActive(true);
 
-            GameManager.hitPoint = PlayerScript.Mt.position;
+            GameManager.hitPoint = PlayerScript.playerTransform.position;
             UITutorial[index].SetActive(true);
             PlayerPrefs.SetInt("Tutorial5", 1);
         }
@@ -327,7 +327,7 @@ public class UIMenuManager : MonoBehaviour
         {
             UITutorialParent.SetActive(true);
 
-            GameManager.hitPoint = PlayerScript.Mt.position;
+            GameManager.hitPoint = PlayerScript.playerTransform.position;
             UITutorial[index].SetActive(true);
             PlayerPrefs.SetInt("Tutorial6", 1);
         }
@@ -683,7 +683,7 @@ public class UIMenuManager : MonoBehaviour
         Audiomanager.ExitSetting();
         // The player's navigation agent is turned off when returning to the menu so it does not
         // move the player outside play.
-        PlayerScript.Mt.gameObject.GetComponent<NavMeshAgent>().enabled = false;
+        PlayerScript.playerTransform.gameObject.GetComponent<NavMeshAgent>().enabled = false;
 
         StartCoroutine(DelayMainMenuMusic());
         
@@ -709,7 +709,7 @@ public class UIMenuManager : MonoBehaviour
     {
         lowBatteryads = false;
         Audiomanager.PlaySound("UI_Button_Cancel");
-        GameManager.hitPoint = PlayerScript.Mt.position;
+        GameManager.hitPoint = PlayerScript.playerTransform.position;
         UIBattery.SetActive(false);
         GameController.Instance.UpdateScene(GAME_SCENE.INGAME);
         DamageAnim.SetInteger("healthPlayer", GameManager.Instance.player.health);     
@@ -742,7 +742,7 @@ public class UIMenuManager : MonoBehaviour
             GameManager.Instance.ButtonRestart();
             GameController.Instance.UpdateScene(GAME_SCENE.TITLE_SCENE);
             Audiomanager.ExitSetting();
-            PlayerScript.Mt.gameObject.GetComponent<NavMeshAgent>().enabled = false;
+            PlayerScript.playerTransform.gameObject.GetComponent<NavMeshAgent>().enabled = false;
 
             StartCoroutine(DelayMainMenuMusic());
         }
@@ -766,7 +766,7 @@ public class UIMenuManager : MonoBehaviour
             GameManager.Instance.ButtonRestart();
             GameController.Instance.UpdateScene(GAME_SCENE.TITLE_SCENE);
             Audiomanager.ExitSetting();
-            PlayerScript.Mt.gameObject.GetComponent<NavMeshAgent>().enabled = false;
+            PlayerScript.playerTransform.gameObject.GetComponent<NavMeshAgent>().enabled = false;
 
             StartCoroutine(DelayMainMenuMusic());
         }
@@ -794,7 +794,7 @@ public class UIMenuManager : MonoBehaviour
         GameManager.Instance.ButtonRestart();
         GameController.Instance.UpdateScene(GAME_SCENE.ESCAPEROOM_SCENE);
         Audiomanager.ExitSetting();
-        PlayerScript.Mt.gameObject.GetComponent<NavMeshAgent>().enabled = false;
+        PlayerScript.playerTransform.gameObject.GetComponent<NavMeshAgent>().enabled = false;
 
 
         StartCoroutine(DelayMainMenuMusic());
@@ -928,7 +928,7 @@ public class UIMenuManager : MonoBehaviour
         GameManager.Instance.ButtonRestart();
         GameController.Instance.UpdateScene(GAME_SCENE.EPISODE_SCENE);
         Audiomanager.ExitSetting();
-        PlayerScript.Mt.gameObject.GetComponent<NavMeshAgent>().enabled = false;
+        PlayerScript.playerTransform.gameObject.GetComponent<NavMeshAgent>().enabled = false;
 
         StartCoroutine(DelayMainMenuMusic());
         EnemyManager.Instance.bossKunti.SetActive(false);
@@ -1048,7 +1048,7 @@ public class UIMenuManager : MonoBehaviour
 
         Audiomanager.PlaySound("IN_Battery_Notif", Audiomanager.audioListen.transform);
         // Setting the agent speed to 0 stops the player while the low-battery choice is open.
-        PlayerScript.Mt.gameObject.GetComponent<NavMeshAgent>().speed = 0;
+        PlayerScript.playerTransform.gameObject.GetComponent<NavMeshAgent>().speed = 0;
         UITitleScreen.SetActive(false);
         UIBattery.SetActive(true);
     }

@@ -30,11 +30,11 @@ public class AdsTests : GameTest
         Assert.Equal(1f, Game.valueBattery);
         Assert.False(Active("UIGameOver"));
         Assert.True(PlayerScript.Instance.LightHp.activeSelf);
-        Assert.False(PlayerScript.Mt.GetComponent<Animator>().GetBool("isDead"));
+        Assert.False(PlayerScript.playerTransform.GetComponent<Animator>().GetBool("isDead"));
         Assert.False(UIMenuManager.deadInGameads);
         Assert.Equal(1, PlayerPrefs.GetInt("RewardedAdsCount"));
         Run("tap 3 3", "wait 2");
-        Assert.NotEqual(Vector3.zero, PlayerScript.Mt.position);
+        Assert.NotEqual(Vector3.zero, PlayerScript.playerTransform.position);
     }
 
     [Fact]
@@ -104,7 +104,7 @@ public class AdsTests : GameTest
         Run("call UIMenuManager.ButtonReviveMiniGames", "wait 2.2");
         Assert.False(Active("UIGameOverMiniGames"));
         Assert.Equal(3, Game.player.health);
-        Assert.Equal(Scene.StagePosition(0) + new Vector3(0, 0, -10), PlayerScript.Mt.position);
+        Assert.Equal(Scene.StagePosition(0) + new Vector3(0, 0, -10), PlayerScript.playerTransform.position);
         Assert.True(Active("UITimerMiniGames"));
     }
 

@@ -67,7 +67,7 @@ public class BossTests : GameTest
         Assert.Equal(KuntiState.CHASE, kunti.GetComponent<KuntiScript>().myKuntiState);
         Assert.True(Active("UIJumpScare"));
         Run("wait 1");
-        Assert.True(Vector3.Distance(kunti.transform.position, PlayerScript.Mt.position) < 15);
+        Assert.True(Vector3.Distance(kunti.transform.position, PlayerScript.playerTransform.position) < 15);
         GameManager.Instance.valueBattery = 1;
         Run("call PlayerScript.ButtonAttack", "wait 0.4");
         Assert.True(kunti.GetComponent<KuntiScript>().inAction);
@@ -77,7 +77,7 @@ public class BossTests : GameTest
         Run("wait 0.6");
         Use("Back", 1.5f);
         Assert.Equal(0, GameManager.Instance.currentLevel);
-        Assert.Equal(new Vector3(0, 0, -25), PlayerScript.Mt.position);
+        Assert.Equal(new Vector3(0, 0, -25), PlayerScript.playerTransform.position);
         Assert.True(GameManager.Instance.triggerEndCam.activeSelf);
         PlayerScript.Instance.TakeDamage(3);
         Run("call PlayerScript.PlayerDead");

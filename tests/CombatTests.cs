@@ -12,7 +12,7 @@ public class CombatTests : GameTest
     static EnemyScript Kunti => Engine.Find("KUNTI").GetComponent<EnemyScript>();
 
     static float Facing(GameObject target) =>
-        Vector3.Angle(PlayerScript.Mt.forward, new Vector3(target.transform.position.x - PlayerScript.Mt.position.x, 0, target.transform.position.z - PlayerScript.Mt.position.z));
+        Vector3.Angle(PlayerScript.playerTransform.forward, new Vector3(target.transform.position.x - PlayerScript.playerTransform.position.x, 0, target.transform.position.z - PlayerScript.playerTransform.position.z));
 
     /// <summary>
     /// The attack button shows from level 5 on, and level 5 lets the player out once the pocong is
@@ -121,17 +121,17 @@ public class CombatTests : GameTest
     {
         StartStory();
         PlayerScript.Instance.TakeDamage(1);
-        Assert.True(PlayerScript.Mt.GetComponent<Animator>().GetBool("isDamage"));
-        Assert.False(PlayerScript.Mt.GetComponent<NavMeshAgent>().enabled);
+        Assert.True(PlayerScript.playerTransform.GetComponent<Animator>().GetBool("isDamage"));
+        Assert.False(PlayerScript.playerTransform.GetComponent<NavMeshAgent>().enabled);
         Run("wait 1.1");
-        Assert.False(PlayerScript.Mt.GetComponent<Animator>().GetBool("isDamage"));
-        Assert.True(PlayerScript.Mt.GetComponent<NavMeshAgent>().enabled);
+        Assert.False(PlayerScript.playerTransform.GetComponent<Animator>().GetBool("isDamage"));
+        Assert.True(PlayerScript.playerTransform.GetComponent<NavMeshAgent>().enabled);
         PlayerScript.Instance.TakeDamage(2);
         Run("wait 1.1");
         Assert.False(PlayerScript.Instance.LightHp.activeSelf);
-        Assert.False(PlayerScript.Mt.GetComponent<NavMeshAgent>().enabled);
-        Assert.False(PlayerScript.Mt.GetComponent<BoxCollider>().enabled);
-        Assert.True(PlayerScript.Mt.GetComponent<Animator>().GetBool("isDead"));
+        Assert.False(PlayerScript.playerTransform.GetComponent<NavMeshAgent>().enabled);
+        Assert.False(PlayerScript.playerTransform.GetComponent<BoxCollider>().enabled);
+        Assert.True(PlayerScript.playerTransform.GetComponent<Animator>().GetBool("isDead"));
         Run("call PlayerScript.PlayerDead");
         Assert.True(Active("UIGameOver"));
         Assert.Equal(1, PlayerPrefs.GetInt("DeadCountStoryMode"));

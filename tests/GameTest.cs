@@ -25,13 +25,13 @@ public abstract class GameTest
     /// <summary>Walks there in legs of at most 10 units, each tapped on screen.</summary>
     protected void WalkTo(Vector3 point)
     {
-        for (int leg = 0; leg < 20 && Vector3.Distance(PlayerScript.Mt.position, point) > 0.6f; leg++)
+        for (int leg = 0; leg < 20 && Vector3.Distance(PlayerScript.playerTransform.position, point) > 0.6f; leg++)
         {
-            Vector3 from = PlayerScript.Mt.position;
+            Vector3 from = PlayerScript.playerTransform.position;
             Vector3 to = Vector3.Distance(from, point) > 10 ? from + (point - from).normalized * 10 : point;
             Assert.Equal("", Run(FormattableString.Invariant($"tap {to.x} {to.z}")));
             Run(FormattableString.Invariant($"wait {Vector3.Distance(from, to) / 3.5f + 0.3f}"));
-            if (Vector3.Distance(from, PlayerScript.Mt.position) < 0.1f) break;
+            if (Vector3.Distance(from, PlayerScript.playerTransform.position) < 0.1f) break;
         }
         Run("wait 0.3");
     }
@@ -76,7 +76,7 @@ public abstract class GameTest
         for (float t = 0; t < seconds && Boss.myEnemy.health > 0 && hits > 0; t += 0.5f)
         {
             if (Active("UIDialog")) Run("call UIDialogManager.ButtonCloseDialog");
-            if (Visible(Boss.gameObject) && Vector3.Distance(Boss.transform.position, PlayerScript.Mt.position) < 11) Run("call PlayerScript.ButtonAttack", "wait 0.4", "call PlayerScript.SetLastPosHitPoint");
+            if (Visible(Boss.gameObject) && Vector3.Distance(Boss.transform.position, PlayerScript.playerTransform.position) < 11) Run("call PlayerScript.ButtonAttack", "wait 0.4", "call PlayerScript.SetLastPosHitPoint");
             if (Boss.myEnemy.health < health) { hits--; health = Boss.myEnemy.health; Run("call PocongScript.SoundHitTaken"); }
             Run("wait 0.5");
         }

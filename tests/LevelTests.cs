@@ -22,14 +22,14 @@ public class LevelTests : GameTest
         Assert.Empty(Game.idInventoryCollected);
         Run("wait 0.6");
         Assert.Equal(1, ShownLevel);
-        Assert.Equal(Scene.LevelPositions[1], PlayerScript.Mt.position);
+        Assert.Equal(Scene.LevelPositions[1], PlayerScript.playerTransform.position);
         Run("wait 6");
         Assert.False(Active("UILoadingTips"));
         Use("Back", 2.2f);
         Assert.Equal(0, ShownLevel);
         Assert.Equal("CameraZone Camera", CameraManager.prevActiveCamera.name);
         Run("tap 0 20", "wait 2");
-        Assert.True(PlayerScript.Mt.position.z < 21);
+        Assert.True(PlayerScript.playerTransform.position.z < 21);
         Use("Next", 7.2f);
         Assert.Equal(1, ShownLevel);
         Use("Next", 3.2f);
@@ -40,12 +40,12 @@ public class LevelTests : GameTest
         Assert.Equal("ID008-CH001-STG004-N001-T000", UIDialogManager.Instances.teksDialog.text);
         Run("call UIDialogManager.ButtonCloseDialog");
         WalkTo("Back");
-        Vector3 door = PlayerScript.Mt.position;
+        Vector3 door = PlayerScript.playerTransform.position;
         Run("call PlayerScript.ButtonAction", "wait 3.2");
         Use("Search (1)");
         Use("Search (2)");
         Use("Next", 3.2f);
-        Assert.True(Vector3.Distance(door, PlayerScript.Mt.position) < 0.01f);
+        Assert.True(Vector3.Distance(door, PlayerScript.playerTransform.position) < 0.01f);
         Use("Next", 3.2f);
         Assert.Equal(new[] { 1 }, Game.idInventoryCollected);
         Assert.Equal("hammer", Engine.Find("Slot0").transform.GetChild(0).GetComponent<Image>().sprite.name);
@@ -57,7 +57,7 @@ public class LevelTests : GameTest
         Assert.True(Active("Tutorial4"));
         Run("call UIMenuManager.DisableTutorial");
         WalkTo("Back");
-        Assert.True(PlayerScript.Mt.position.z > Scene.LevelPositions[5].z - 3);
+        Assert.True(PlayerScript.playerTransform.position.z > Scene.LevelPositions[5].z - 3);
         Assert.Contains("not pressed", Run("call PlayerScript.ButtonAction"));
         Assert.Equal(5, ShownLevel);
     }

@@ -28,9 +28,9 @@ public class RestartTests : GameTest
 
         Assert.Equal(3, Game.player.health);
         Assert.Equal(0, Game.currentLevel);
-        Assert.Equal(Vector3.zero, PlayerScript.Mt.position);
+        Assert.Equal(Vector3.zero, PlayerScript.playerTransform.position);
         Assert.True(PlayerScript.Instance.LightHp.activeSelf);
-        Assert.False(PlayerScript.Mt.GetComponent<Animator>().GetBool("isDead"));
+        Assert.False(PlayerScript.playerTransform.GetComponent<Animator>().GetBool("isDead"));
         Assert.Equal(new[] { true, false, false, false, false, false }, host.scene.levels.Select(l => l.activeSelf));
         Assert.Empty(Game.idInventoryCollected);
         Assert.False(Named("Slot0").activeSelf);
@@ -49,7 +49,7 @@ public class RestartTests : GameTest
         Assert.True(Named("AmbientTrigger").GetComponent<BoxCollider>().enabled);
         Assert.False(Named("ScareFigure").GetComponent<Animator>().enabled);
         Assert.Equal(cameraStart, firstCamera.position);
-        Assert.Equal(new[] { PlayerScript.Mt.gameObject }, EnemyManager.Instance.candles);
+        Assert.Equal(new[] { PlayerScript.playerTransform.gameObject }, EnemyManager.Instance.candles);
         Assert.Equal(20, PocongScript.instance.myEnemy.health);
         Assert.False(EnemyManager.Instance.bossKunti.activeSelf);
     }
@@ -66,7 +66,7 @@ public class RestartTests : GameTest
         Assert.NotEqual(start, patrol.transform.position);
         float fill = MiniGamesManager.instance.timerUI.fillAmount;
         Run("call GameManager.ButtonRestart", "wait 1.1");
-        Assert.Equal(Scene.StagePosition(5) + new Vector3(0, 0, -10), PlayerScript.Mt.position);
+        Assert.Equal(Scene.StagePosition(5) + new Vector3(0, 0, -10), PlayerScript.playerTransform.position);
         Assert.InRange(patrol.transform.position.z, start.z - 1, start.z + 1);
         Assert.True(MiniGamesManager.instance.timerUI.fillAmount > fill);
         Assert.True(Active("UITimerMiniGames"));

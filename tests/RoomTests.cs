@@ -51,7 +51,7 @@ public class RoomTests : GameTest
     {
         PlayRoom(1);
         Assert.Equal(GAME_SCENE.MINIGAMES, GameController.CurSCene);
-        Assert.Equal(In(0, 0, -10), PlayerScript.Mt.position);
+        Assert.Equal(In(0, 0, -10), PlayerScript.playerTransform.position);
         Assert.Equal("AM_EscapeRoom", AudioController.music);
         Run("wait 2");
         Assert.InRange(Rooms.bestTimer, 1.9f, 2.1f);
@@ -69,7 +69,7 @@ public class RoomTests : GameTest
         Run("call GameManager.NextStageMiniGames", "wait 1.1");
         Assert.Equal(1, Rooms.currentStage);
         Assert.False(Find("MiniGames").transform.GetChild(0).gameObject.activeSelf);
-        Assert.Equal(In(1, 0, -10), PlayerScript.Mt.position);
+        Assert.Equal(In(1, 0, -10), PlayerScript.playerTransform.position);
         Assert.False(Active("UINextMiniGame"));
     }
 
@@ -105,7 +105,7 @@ public class RoomTests : GameTest
         Run("wait 0.3");
         Assert.Equal(KuntiState.CHASE, kunti.myKuntiState);
         Assert.True(kunti.transform.GetChild(1).GetComponent<SkinnedMeshRenderer>().enabled);
-        Assert.True(Vector3.Distance(kunti.transform.position, PlayerScript.Mt.position) < 13f);
+        Assert.True(Vector3.Distance(kunti.transform.position, PlayerScript.playerTransform.position) < 13f);
         Run("wait 3");
         Assert.Equal(0, Game.player.health);
         Assert.Contains("AM_Jumpscare_Kunti", AudioController.playing);
@@ -155,7 +155,7 @@ public class RoomTests : GameTest
         Assert.True(InStage(18, "Next").activeSelf);
         GoToStage(22);
         WalkTo(In(22, 0, 10));
-        Assert.InRange(PlayerScript.Mt.position.z, In(22, 0, 6).z, In(22, 0, 7.5f).z);
+        Assert.InRange(PlayerScript.playerTransform.position.z, In(22, 0, 6).z, In(22, 0, 7.5f).z);
         LightCandles(22, 3);
         Assert.False(InStage(22, "CandleDoor").activeSelf);
         UseIn(22, 0, 10);
@@ -229,7 +229,7 @@ public class RoomTests : GameTest
         Assert.DoesNotContain("AM_Jumpscare", AudioController.playing);
         WalkTo(In(7, 5, 4));
         Assert.Contains("AM_Jumpscare", AudioController.playing);
-        Assert.True(Vector3.Angle(InStage(7, "Statue").transform.forward, PlayerScript.Mt.position - InStage(7, "Statue").transform.position) < 1f);
+        Assert.True(Vector3.Angle(InStage(7, "Statue").transform.forward, PlayerScript.playerTransform.position - InStage(7, "Statue").transform.position) < 1f);
         Assert.True(sleeper.GetComponent<NavMeshAgent>().enabled);
         Assert.True(sleeper.GetComponent<Animator>().enabled);
     }

@@ -7,7 +7,7 @@ using Xunit;
 
 public class StoryTests : GameTest
 {
-    static Vector3 PlayerAt => PlayerScript.Mt.position;
+    static Vector3 PlayerAt => PlayerScript.playerTransform.position;
 
     [Fact]
     public void PlayStartsLevelZeroBehindTheLoadingTip()
@@ -43,7 +43,7 @@ public class StoryTests : GameTest
     public void TapWalksADoubleTapRunsAndArrivalStops()
     {
         StartStory();
-        var agent = PlayerScript.Mt.GetComponent<NavMeshAgent>();
+        var agent = PlayerScript.playerTransform.GetComponent<NavMeshAgent>();
         Run("tap -6 -6", "wait 0.6");
         Assert.Equal(3.5f, agent.speed);
         Assert.Equal(1, GameManager.Instance.partikelClickWalk.playCount);
