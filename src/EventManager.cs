@@ -11,7 +11,7 @@ public class EventManager
 	public static event ChangeGameScene onChangeGameSceneEvent;
 
 	// activated
-	public delegate void ActiveObject(bool _bool, PROP_TYPE type);
+	public delegate void ActiveObject(bool isActive, PROP_TYPE type);
 	public static event ActiveObject onActivate;
 
 	public delegate void RestartObject ();
@@ -27,8 +27,8 @@ public class EventManager
 		}
 	}
 
-	public static void ActivatedObjectMethod(bool _bool, PROP_TYPE type) {
-		if(onActivate != null) onActivate(_bool,type);
+	public static void ActivatedObjectMethod(bool isActive, PROP_TYPE type) {
+		if(onActivate != null) onActivate(isActive,type);
 	}
 
 	public static void DisableMethod() {

@@ -208,14 +208,14 @@ public class GameManager : MonoBehaviour
         // Array.IndexOf returns the first index holding the smallest distance, so ties go to the
         // lower enemy index. Inactive enemies were given 100, so they lose to any active enemy
         // closer than 100 units. If every enemy is inactive, index 0 is picked.
-        int cackNumber = Array.IndexOf(distanceToEnemy, Mathf.Min(distanceToEnemy));
-        checkerWall.transform.LookAt(EnemyManager.Instance.enemies[cackNumber].transform);
+        int nearestEnemy = Array.IndexOf(distanceToEnemy, Mathf.Min(distanceToEnemy));
+        checkerWall.transform.LookAt(EnemyManager.Instance.enemies[nearestEnemy].transform);
         if (CheckWall())
         {
             // A wall stands between the player and the chosen enemy. The enemy is tagged by
             // renaming it to "Checked" so the loop below can find it. Its distance is then forced
             // to 100 so the next nearest enemy wins.
-            EnemyManager.Instance.enemies[cackNumber].gameObject.name = "Checked";
+            EnemyManager.Instance.enemies[nearestEnemy].gameObject.name = "Checked";
             for (int j = 0; j < EnemyManager.Instance.enemies.Length; j++)
             {
                 if (EnemyManager.Instance.enemies[j].name == "Checked")
@@ -235,9 +235,9 @@ public class GameManager : MonoBehaviour
                 }              
             }
             // This runs only once, so if the second choice is also behind a wall it is still used.
-            cackNumber = Array.IndexOf(distanceToEnemy, Mathf.Min(distanceToEnemy));
+            nearestEnemy = Array.IndexOf(distanceToEnemy, Mathf.Min(distanceToEnemy));
         }
-        if(CekEnemyExist()) mainPlayer.transform.LookAt(new Vector3(EnemyManager.Instance.enemies[cackNumber].transform.position.x, mainPlayer.transform.position.y, EnemyManager.Instance.enemies[cackNumber].transform.position.z));
+        if(CekEnemyExist()) mainPlayer.transform.LookAt(new Vector3(EnemyManager.Instance.enemies[nearestEnemy].transform.position.x, mainPlayer.transform.position.y, EnemyManager.Instance.enemies[nearestEnemy].transform.position.z));
         StartCoroutine(DelayAttackAnim(playerAnim));
     }
 
@@ -1124,12 +1124,12 @@ public class GameManager : MonoBehaviour
     /// runningTurnOn is set before the delay starts so a tap can cancel the lighting. Non-player
     /// calls switch the candle at once and shrink its collider to 1x1x1.
     /// </summary>
-    public void TurnOnOffCandle(GameObject candle, bool _bool, float time, bool playerTurn)
+    public void TurnOnOffCandle(GameObject candle, bool turnOn, float time, bool playerTurn)
     {
         runningTurnOn = true;
         if (playerTurn)
         {
-            StartCoroutine(DelayTurnOnOffCandle(candle, _bool, time));
+            StartCoroutine(DelayTurnOnOffCandle(candle, turnOn, time));
             // Sets hit.point, not hitPoint, so the current movement target is unchanged here.
             hit.point = mainPlayer.transform.position;
             mainPlayer.transform.LookAt(new Vector3(candle.transform.position.x, mainPlayer.transform.position.y, candle.transform.position.z));
@@ -1137,20 +1137,20 @@ public class GameManager : MonoBehaviour
         else
         {
             candle.GetComponent<BoxCollider>().size = new Vector3(1, 1, 1);
-            candle.transform.GetChild(0).gameObject.SetActive(_bool);
+            candle.transform.GetChild(0).gameObject.SetActive(turnOn);
         }
     }
 
-    public void ActiveButtonAction(bool _bool, PROP_TYPE type)
+    public void ActiveButtonAction(bool isActive, PROP_TYPE type)
     {
-        EventManager.ActivatedObjectMethod(_bool,type);
+        EventManager.ActivatedObjectMethod(isActive,type);
     }
     /// <summary>
     /// Does the same as ActiveButtonAction.
     /// </summary>
-    public void CallBackSystemonActivate(bool _bool, PROP_TYPE type)
+    public void CallBackSystemonActivate(bool isActive, PROP_TYPE type)
     {
-        EventManager.ActivatedObjectMethod(_bool, type);
+        EventManager.ActivatedObjectMethod(isActive, type);
     }
 
     #region IEnumerator
@@ -1233,7 +1233,7 @@ public class GameManager : MonoBehaviour
         mainPlayer.GetComponent<NavMeshAgent>().enabled = true;        
     }
 
-    IEnumerator DelayTurnOnOffCandle(GameObject candle, bool _bool, float time)
+    IEnumerator DelayTurnOnOffCandle(GameObject candle, bool turnOn, float time)
     {
         ActiveButtonAction(false, candle.GetComponent<PropClass>()._proptype);
         hitPoint = mainPlayer.transform.position;
@@ -1245,7 +1245,7 @@ public class GameManager : MonoBehaviour
         if (runningTurnOn)
         {
             candle.GetComponent<BoxCollider>().size = new Vector3(2, 2, 1);
-            candle.transform.GetChild(0).gameObject.SetActive(_bool);
+            candle.transform.GetChild(0).gameObject.SetActive(turnOn);
             Audiomanager.PlaySound("IN_LighterOn", Audiomanager.audioListen.transform);
             if (GameController.CurSCene == GAME_SCENE.INGAME)
             {

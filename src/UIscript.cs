@@ -14,8 +14,8 @@ public class UIscript : MonoBehaviour
         EventManager.onActivate += ActiveButtonAction;
     }
 
-    void ActiveButtonAction(bool _bool, PROP_TYPE type)
+    void ActiveButtonAction(bool isActive, PROP_TYPE type)
     {
-        buttonAction.SetActive(_bool && type != PROP_TYPE.AUTO);
+        buttonAction.SetActive(isActive && type != PROP_TYPE.AUTO);
     }
 }
