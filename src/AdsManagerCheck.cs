@@ -294,7 +294,7 @@ public class AdsManagerCheck : MonoBehaviour
 	public void HandleAdWillDisplay (object sender, System.EventArgs args)
 	{
 		MonoBehaviour.print (
-			"HandleAdWillDisplay event received with message: " + "");
+			"HandleAdWillDisplay event received with message: ");
 	}
 
 	// Return when Ad fails to display.

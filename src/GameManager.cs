@@ -739,7 +739,7 @@ public class GameManager : MonoBehaviour
                             Audiomanager.PlaySound("Mission_Clear", Audiomanager.audioListen.transform);
 
                             UIMenuManager.Instance.UINextMiniGame.SetActive(true);
-                            UIMenuManager.Instance.currentTimeNextRoom.text = string.Empty + UIMenuManager.Instance.FormatTime(MiniGamesManager.instance.bestTimer);
+                            UIMenuManager.Instance.currentTimeNextRoom.text = UIMenuManager.Instance.FormatTime(MiniGamesManager.instance.bestTimer);
 
                             
                         }
@@ -864,7 +864,7 @@ public class GameManager : MonoBehaviour
                             if (!Door.GetComponent<PropClass>().JumpScareMiniGame)
                             {
                                 UIMenuManager.Instance.UINextMiniGame.SetActive(true);
-                                UIMenuManager.Instance.currentTimeNextRoom.text = string.Empty + UIMenuManager.Instance.FormatTime(MiniGamesManager.instance.bestTimer);
+                                UIMenuManager.Instance.currentTimeNextRoom.text = UIMenuManager.Instance.FormatTime(MiniGamesManager.instance.bestTimer);
                                 Audiomanager.PlaySound("Mission_Clear", Audiomanager.audioListen.transform);
                                 Audiomanager.StopMusic();
                             }
@@ -901,7 +901,7 @@ public class GameManager : MonoBehaviour
                         if (!Door.GetComponent<PropClass>().JumpScareMiniGame)
                         {
                             UIMenuManager.Instance.UINextMiniGame.SetActive(true);
-                            UIMenuManager.Instance.currentTimeNextRoom.text = string.Empty + UIMenuManager.Instance.FormatTime(MiniGamesManager.instance.bestTimer);
+                            UIMenuManager.Instance.currentTimeNextRoom.text = UIMenuManager.Instance.FormatTime(MiniGamesManager.instance.bestTimer);
                             Audiomanager.PlaySound("Mission_Clear", Audiomanager.audioListen.transform);
                             Audiomanager.StopMusic();
                         }
@@ -935,7 +935,7 @@ public class GameManager : MonoBehaviour
                         if (!Door.GetComponent<PropClass>().JumpScareMiniGame)
                         {
                             UIMenuManager.Instance.UINextMiniGame.SetActive(true);
-                            UIMenuManager.Instance.currentTimeNextRoom.text = string.Empty + UIMenuManager.Instance.FormatTime(MiniGamesManager.instance.bestTimer);
+                            UIMenuManager.Instance.currentTimeNextRoom.text = UIMenuManager.Instance.FormatTime(MiniGamesManager.instance.bestTimer);
                             Audiomanager.PlaySound("Mission_Clear", Audiomanager.audioListen.transform);
                             Audiomanager.StopMusic();
                         }
@@ -985,7 +985,7 @@ public class GameManager : MonoBehaviour
                         if (MiniGamesManager.instance.currentStage != 49)
                         {
                             UIMenuManager.Instance.UINextMiniGame.SetActive(true);
-                            UIMenuManager.Instance.currentTimeNextRoom.text = string.Empty + UIMenuManager.Instance.FormatTime(MiniGamesManager.instance.bestTimer);
+                            UIMenuManager.Instance.currentTimeNextRoom.text = UIMenuManager.Instance.FormatTime(MiniGamesManager.instance.bestTimer);
                             Audiomanager.PlaySound("Mission_Clear", Audiomanager.audioListen.transform);
                             Audiomanager.StopMusic();
                         }

@@ -56,7 +56,7 @@ public class MiniGamesClass : MonoBehaviour
 
     void DisplayTimer(){
         // The label shows the total run time, not this room's countdown.
-        textTimer.text = string.Empty + FormatTime(MiniGamesManager.instance.bestTimer);
+        textTimer.text = FormatTime(MiniGamesManager.instance.bestTimer);
         if (timer >= 0 && GameManager.Instance.player.health > 0) {
             // The room countdown pauses during fades, dialogs and tutorials, and stops once it
             // drops below 0 or the player dies.

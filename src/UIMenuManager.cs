@@ -191,7 +191,7 @@ public class UIMenuManager : MonoBehaviour
                     iconLockMiniGames[1].SetActive(false);
                     // Stored best times are in seconds and are formatted here as
                     // minutes:seconds:milliseconds; "--:--:--" marks a room never finished.
-                    BestTimerEachStage[0].text =("")+ FormatTime(PlayerPrefs.GetFloat("BestTimer1"));
+                    BestTimerEachStage[0].text = FormatTime(PlayerPrefs.GetFloat("BestTimer1"));
                 }
                 else
                 {
@@ -201,7 +201,7 @@ public class UIMenuManager : MonoBehaviour
                 if (PlayerPrefs.GetFloat("BestTimer2") != 0)
                 {
                     iconLockMiniGames[2].SetActive(false);
-                    BestTimerEachStage[1].text =("")+ FormatTime(PlayerPrefs.GetFloat("BestTimer2"));
+                    BestTimerEachStage[1].text = FormatTime(PlayerPrefs.GetFloat("BestTimer2"));
                 }
                 else
                 {
@@ -211,7 +211,7 @@ public class UIMenuManager : MonoBehaviour
                 if (PlayerPrefs.GetFloat("BestTimer3") != 0)
                 {
                     iconLockMiniGames[3].SetActive(false);
-                    BestTimerEachStage[2].text =("")+ FormatTime(PlayerPrefs.GetFloat("BestTimer3"));
+                    BestTimerEachStage[2].text = FormatTime(PlayerPrefs.GetFloat("BestTimer3"));
                 }
                 else
                 {
@@ -221,7 +221,7 @@ public class UIMenuManager : MonoBehaviour
                 if (PlayerPrefs.GetFloat("BestTimer4") != 0)
                 {
                     iconLockMiniGames[4].SetActive(false);
-                    BestTimerEachStage[3].text =("")+ FormatTime(PlayerPrefs.GetFloat("BestTimer4"));
+                    BestTimerEachStage[3].text = FormatTime(PlayerPrefs.GetFloat("BestTimer4"));
                 }
                 else
                 {
@@ -230,7 +230,7 @@ public class UIMenuManager : MonoBehaviour
                 }
                 if (PlayerPrefs.GetFloat("BestTimer5") != 0)
                 {
-                    BestTimerEachStage[4].text =("")+ FormatTime(PlayerPrefs.GetFloat("BestTimer5"));
+                    BestTimerEachStage[4].text = FormatTime(PlayerPrefs.GetFloat("BestTimer5"));
                 }
                 else
                 {
@@ -812,7 +812,7 @@ public class UIMenuManager : MonoBehaviour
         // the last index of a block, such as 9, counts as finishing that room.
         if (MiniGamesManager.instance.currentStage == 9)
         {
-            currentTimeEnding.text = ("") + FormatTime(MiniGamesManager.instance.bestTimer);
+            currentTimeEnding.text = FormatTime(MiniGamesManager.instance.bestTimer);
 
             // The stored best is replaced only when the run time is strictly lower; an equal time
             // keeps the old record.
@@ -826,7 +826,7 @@ public class UIMenuManager : MonoBehaviour
             {
                 PlayerPrefs.SetFloat("BestTimer1", MiniGamesManager.instance.bestTimer);
             }
-            bestTimeEnding.text = "" + FormatTime(PlayerPrefs.GetFloat("BestTimer1"));
+            bestTimeEnding.text = FormatTime(PlayerPrefs.GetFloat("BestTimer1"));
 
             AnalyticsManager.ReachEndingEscapeRoom1Count++;
             AnalyticsManager.SendData("ReachEndingEscapeRoom1Count", AnalyticsManager.ReachEndingEscapeRoom1Count);
@@ -834,7 +834,7 @@ public class UIMenuManager : MonoBehaviour
         }        
         else if (MiniGamesManager.instance.currentStage == 19)
         {
-            currentTimeEnding.text = ("") + FormatTime(MiniGamesManager.instance.bestTimer);
+            currentTimeEnding.text = FormatTime(MiniGamesManager.instance.bestTimer);
 
             if (MiniGamesManager.instance.bestTimer < PlayerPrefs.GetFloat("BestTimer2"))
             {
@@ -844,7 +844,7 @@ public class UIMenuManager : MonoBehaviour
             {
                 PlayerPrefs.SetFloat("BestTimer2", MiniGamesManager.instance.bestTimer);
             }
-            bestTimeEnding.text = "" + FormatTime(PlayerPrefs.GetFloat("BestTimer2"));
+            bestTimeEnding.text = FormatTime(PlayerPrefs.GetFloat("BestTimer2"));
 
             AnalyticsManager.ReachEndingEscapeRoom2Count++;
             AnalyticsManager.SendData("ReachEndingEscapeRoom2Count", AnalyticsManager.ReachEndingEscapeRoom2Count);
@@ -852,7 +852,7 @@ public class UIMenuManager : MonoBehaviour
         }       
         else if (MiniGamesManager.instance.currentStage == 29)
         {
-            currentTimeEnding.text = ("") + FormatTime(MiniGamesManager.instance.bestTimer);
+            currentTimeEnding.text = FormatTime(MiniGamesManager.instance.bestTimer);
 
             if (MiniGamesManager.instance.bestTimer < PlayerPrefs.GetFloat("BestTimer3"))
             {
@@ -862,7 +862,7 @@ public class UIMenuManager : MonoBehaviour
             {
                 PlayerPrefs.SetFloat("BestTimer3", MiniGamesManager.instance.bestTimer);
             }
-            bestTimeEnding.text = "" + FormatTime(PlayerPrefs.GetFloat("BestTimer3"));
+            bestTimeEnding.text = FormatTime(PlayerPrefs.GetFloat("BestTimer3"));
 
             AnalyticsManager.ReachEndingEscapeRoom3Count++;
             AnalyticsManager.SendData("ReachEndingEscapeRoom3Count", AnalyticsManager.ReachEndingEscapeRoom3Count);
@@ -870,7 +870,7 @@ public class UIMenuManager : MonoBehaviour
         }      
         else if (MiniGamesManager.instance.currentStage == 39)
         {
-            currentTimeEnding.text = ("") + FormatTime(MiniGamesManager.instance.bestTimer);
+            currentTimeEnding.text = FormatTime(MiniGamesManager.instance.bestTimer);
 
             if (MiniGamesManager.instance.bestTimer < PlayerPrefs.GetFloat("BestTimer4"))
             {
@@ -880,7 +880,7 @@ public class UIMenuManager : MonoBehaviour
             {
                 PlayerPrefs.SetFloat("BestTimer4", MiniGamesManager.instance.bestTimer);
             }
-            bestTimeEnding.text = "" + FormatTime(PlayerPrefs.GetFloat("BestTimer4"));
+            bestTimeEnding.text = FormatTime(PlayerPrefs.GetFloat("BestTimer4"));
 
             AnalyticsManager.ReachEndingEscapeRoom4Count++;
             AnalyticsManager.SendData("ReachEndingEscapeRoom4Count", AnalyticsManager.ReachEndingEscapeRoom4Count);
@@ -888,7 +888,7 @@ public class UIMenuManager : MonoBehaviour
         }
         else if (MiniGamesManager.instance.currentStage == 49)
         {
-            currentTimeEnding.text = ("") + FormatTime(MiniGamesManager.instance.bestTimer);
+            currentTimeEnding.text = FormatTime(MiniGamesManager.instance.bestTimer);
 
             if (MiniGamesManager.instance.bestTimer < PlayerPrefs.GetFloat("BestTimer5"))
             {
@@ -898,7 +898,7 @@ public class UIMenuManager : MonoBehaviour
             {
                 PlayerPrefs.SetFloat("BestTimer5", MiniGamesManager.instance.bestTimer);
             }
-            bestTimeEnding.text = "" + FormatTime(PlayerPrefs.GetFloat("BestTimer5"));
+            bestTimeEnding.text = FormatTime(PlayerPrefs.GetFloat("BestTimer5"));
             
             AnalyticsManager.ReachEndingEscapeRoom5Count++;
             AnalyticsManager.SendData("ReachEndingEscapeRoom5Count", AnalyticsManager.ReachEndingEscapeRoom5Count);
@@ -1013,7 +1013,7 @@ public class UIMenuManager : MonoBehaviour
             AnalyticsManager.SendData("DeadCountTotal", AnalyticsManager.DeadCountTotal);
             PlayerPrefs.SetInt("DeadCountTotal", AnalyticsManager.DeadCountTotal);
 
-            newBestTimer.text = ("") + FormatTime(MiniGamesManager.instance.bestTimer);
+            newBestTimer.text = FormatTime(MiniGamesManager.instance.bestTimer);
             // The room's best time is kept under BestTimer1 ... BestTimer5, ten stages a room.
             string bestTimerRoom = "BestTimer" + (MiniGamesManager.instance.currentStage / 10 + 1);
             // Writing 0 when the key already reads 0 leaves the value unchanged.
@@ -1021,7 +1021,7 @@ public class UIMenuManager : MonoBehaviour
             {
                 PlayerPrefs.SetFloat(bestTimerRoom, 0);
             }
-            currentBestTimer.text =("")+ FormatTime(PlayerPrefs.GetFloat(bestTimerRoom));
+            currentBestTimer.text = FormatTime(PlayerPrefs.GetFloat(bestTimerRoom));
         }
     }
 
