@@ -85,7 +85,6 @@ public class MiniGamesClass : MonoBehaviour
     private string FormatTime(float bestTimer){
         TimeSpan timeSpan = TimeSpan.FromSeconds(bestTimer);
         // Minutes wrap at an hour: 3725.5 seconds shows as 02:05:500.
-        string timeText = string.Format("{0:00}:{1:00}:{2:000}", timeSpan.Minutes, timeSpan.Seconds, timeSpan.Milliseconds);
-        return timeText;
+        return string.Format("{0:00}:{1:00}:{2:000}", timeSpan.Minutes, timeSpan.Seconds, timeSpan.Milliseconds);
     }
 }

@@ -1142,7 +1142,6 @@ public class UIMenuManager : MonoBehaviour
         // = 250 and prints "01:15:250"; the last field is milliseconds, not hundredths.
         float fraction = (bestTimer * 1000);
         fraction = (fraction % 1000);
-        string timeText = string.Format("{0:00}:{1:00}:{2:000}", minutes, seconds, fraction);
-        return timeText;
+        return string.Format("{0:00}:{1:00}:{2:000}", minutes, seconds, fraction);
     }
 }
